@@ -3,6 +3,8 @@
  * setter raises its change notice only when the new value differs. The working flag also copies
  * itself onto every shift slot.
  */
+using TimesheetTracker;
+
 namespace RalreLor
 {
     public class WorkingTime : PropertyChangedBase

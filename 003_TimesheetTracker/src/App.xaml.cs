@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace TimesheetTracker
+{
+    public partial class App : Application
+    {
+    }
+}
