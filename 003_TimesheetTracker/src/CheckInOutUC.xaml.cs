@@ -8,9 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 
 using TST_ConnectDB;
-using TST_ConnectDB.Clock;
-using TST_ConnectDB.Employee;
-using TST_ConnectDB.TimeOff;
 
 using RalreLor;
 #endregion

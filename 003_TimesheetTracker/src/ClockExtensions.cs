@@ -5,7 +5,7 @@
 using System.Collections.ObjectModel;
 
 using TST_ConnectDB;
-using TST_ConnectDB.Clock;
+using Clock = RalreLor.Clock;
 
 using RalreLor;
 

@@ -67,7 +67,7 @@ namespace TimesheetTracker
         private async void EncodingItem_Click(object sender, RoutedEventArgs e)
         {
             Button button = sender as Button;
-            RalreLor.Encoding encoding = button.DataContext as RalreLor.Encoding;
+            Encoding encoding = button.DataContext as Encoding;
             btnEncoding.Content = encoding.Encode;
             btnEncoding.ContextMenu.IsOpen = false;
 

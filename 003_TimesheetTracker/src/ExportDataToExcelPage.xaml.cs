@@ -12,7 +12,7 @@ namespace TimesheetTracker
     {
         private Clock clock = new Clock();
         private User user = new User();
-        private Position position = new Position();
+        private TST_ConnectDB.Position position = new TST_ConnectDB.Position();
         private PayPeriods payPeriods = new PayPeriods();
 
         public ExportDataToExcelPage()

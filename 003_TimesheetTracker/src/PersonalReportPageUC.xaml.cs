@@ -9,6 +9,7 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using TST_ConnectDB;
 using RalreLor;
+using PayPeriods = RalreLor.PayPeriods;
 
 namespace TimesheetTracker
 {

@@ -15,12 +15,12 @@ namespace TimesheetTracker
         TST_ConnectDB.User user = new TST_ConnectDB.User();
         TST_ConnectDB.WorkingTime workingTime = new TST_ConnectDB.WorkingTime();
 
-        private WorkingTime CurrentWorkingTime { set; get; }
+        private RalreLor.WorkingTime CurrentWorkingTime { set; get; }
         private WorkingShiftItem CurrentWorkingShift { set; get; }
         private EditWorkingTimePopupUC EditWorkingTimePopup { set; get; }
 
-        private System.Collections.ObjectModel.ObservableCollection<WorkingTime> WorkingTimes = new System.Collections.ObjectModel.ObservableCollection<WorkingTime>();
-        private System.Collections.ObjectModel.ObservableCollection<WorkingTime> DefaultWorkingTimes = new System.Collections.ObjectModel.ObservableCollection<WorkingTime>();
+        private System.Collections.ObjectModel.ObservableCollection<RalreLor.WorkingTime> WorkingTimes = new System.Collections.ObjectModel.ObservableCollection<RalreLor.WorkingTime>();
+        private System.Collections.ObjectModel.ObservableCollection<RalreLor.WorkingTime> DefaultWorkingTimes = new System.Collections.ObjectModel.ObservableCollection<RalreLor.WorkingTime>();
         private User CurrentUser { set; get; }
 
         public PersonalWorkingTimePopupUC()
@@ -58,11 +58,11 @@ namespace TimesheetTracker
                     foreach (var weekday in Enum.GetNames(typeof(App.WeekDay)))
                     {
                         var dt = workingTime.GetDatas(string.Format("where wt.[UserID] = -1 and wt.[WeekDay] = '{0}'", weekday), App.ConnectDB);
-                        WorkingTime _workingTime = null;
+                        RalreLor.WorkingTime _workingTime = null;
 
                         if (dt != null && dt.Rows.Count > 0)
                         {
-                            _workingTime = new WorkingTime()
+                            _workingTime = new RalreLor.WorkingTime()
                             {
                                 WeekDay = weekday,
                                 UserID = Convert.ToInt32(dt.Rows[0]["UserID"]),
@@ -116,11 +116,11 @@ namespace TimesheetTracker
                     foreach (var weekday in Enum.GetNames(typeof(App.WeekDay)))
                     {
                         var dt = workingTime.GetDatas(string.Format("where wt.[UserID] = {0} and wt.[WeekDay] = '{1}'", CurrentUser.UserID, weekday), App.ConnectDB);
-                        WorkingTime _workingTime = null;
+                        RalreLor.WorkingTime _workingTime = null;
 
                         if (dt != null && dt.Rows.Count > 0)
                         {
-                            _workingTime = new WorkingTime()
+                            _workingTime = new RalreLor.WorkingTime()
                             {
                                 WeekDay = weekday,
                                 UserID = Convert.ToInt32(dt.Rows[0]["UserID"]),
@@ -168,7 +168,7 @@ namespace TimesheetTracker
             CurrentUser.UseDefaultWorkingTime = false;
         }
 
-        private async void SetWorkingShift(WorkingShiftItem _workingShiftItem, int _workingShift, DataRow[] _dataRows, WorkingTime _workingTime = null)
+        private async void SetWorkingShift(WorkingShiftItem _workingShiftItem, int _workingShift, DataRow[] _dataRows, RalreLor.WorkingTime _workingTime = null)
         {
             _workingShiftItem.OpenTime = double.Parse(_dataRows[0]["OpenTime"].ToString());
             _workingShiftItem.CloseTime = double.Parse(_dataRows[0]["CloseTime"].ToString());
@@ -197,7 +197,7 @@ namespace TimesheetTracker
         private async void btnWorkingShift_Click(object sender, RoutedEventArgs e)
         {
             var btnWorkingShift = sender as Button;
-            CurrentWorkingTime = dtgWorkingTime.SelectedItem as WorkingTime;
+            CurrentWorkingTime = dtgWorkingTime.SelectedItem as RalreLor.WorkingTime;
             CurrentWorkingShift = btnWorkingShift.DataContext as WorkingShiftItem;
 
             if (EditWorkingTimePopup == null)
@@ -249,7 +249,7 @@ namespace TimesheetTracker
 
         private async void chkIsWorking_Checked(object sender, RoutedEventArgs e)
         {
-            CurrentWorkingTime = dtgWorkingTime.SelectedItem as WorkingTime;
+            CurrentWorkingTime = dtgWorkingTime.SelectedItem as RalreLor.WorkingTime;
 
             if (CurrentWorkingTime != null && CurrentWorkingTime.IsWorking == false)
             {
@@ -262,7 +262,7 @@ namespace TimesheetTracker
 
         private async void chkIsWorking_Unchecked(object sender, RoutedEventArgs e)
         {
-            CurrentWorkingTime = dtgWorkingTime.SelectedItem as WorkingTime;
+            CurrentWorkingTime = dtgWorkingTime.SelectedItem as RalreLor.WorkingTime;
 
             if (CurrentWorkingTime != null && CurrentWorkingTime.IsWorking == true)
             {

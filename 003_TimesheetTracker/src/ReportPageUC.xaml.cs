@@ -8,6 +8,8 @@ using System.Windows.Threading;
 using System.Threading;
 using TST_ConnectDB;
 using RalreLor;
+using Clock = TST_ConnectDB.Clock;
+using PayPeriods = RalreLor.PayPeriods;
 using Forms = System.Windows.Forms;
 using System.Text;
 

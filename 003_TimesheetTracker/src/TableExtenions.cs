@@ -11,7 +11,6 @@ using System;
 using System.Data;
 using System.IO;
 using System.Windows;
-using TST_Entity;
 
 namespace TimesheetTracker
 {

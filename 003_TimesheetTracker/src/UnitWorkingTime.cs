@@ -7,8 +7,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using TST_BLL;
-using TST_Entity;
 using System.Text.RegularExpressions;
 
 namespace TimesheetTracker
