@@ -35,7 +35,8 @@ namespace TST_ConnectDB
                 Directory.CreateDirectory(folder);
                 bool isNew = !File.Exists(_DatabasePath) || new FileInfo(_DatabasePath).Length == 0;
 
-                _Connection = new SQLiteConnection(string.Format("Data Source={0};Pooling=False", _DatabasePath));
+                var connectionString = new SQLiteConnectionStringBuilder { DataSource = _DatabasePath, Pooling = false };
+                _Connection = new SQLiteConnection(connectionString.ToString());
                 _Connection.Open();
                 if (isNew)
                 {
