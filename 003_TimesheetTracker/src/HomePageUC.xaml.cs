@@ -1,0 +1,60 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+
+namespace TimesheetTracker
+{
+    /// <summary>
+    /// Interaction logic for HomePageUC.xaml: the signed-out start page (App.HomePage).
+    /// </summary>
+    public partial class HomePageUC : UserControl
+    {
+        QuickGuidePopupUC QuickGuidePopup { get; set; }
+        HelpPageUC HelpPage { get; set; }
+
+        public HomePageUC()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Shown at start and after each sign-out: the login again, and the quick guide once per
+        /// start while its setting is on.
+        /// </summary>
+        private void HomePageUC_Loaded(object sender, RoutedEventArgs e)
+        {
+            loginSystemPopupUC.grdLoginSystem.Visibility = Visibility.Visible;
+            if (App.ShowQuickGuide && QuickGuidePopup == null)
+            {
+                QuickGuidePopup = new QuickGuidePopupUC();
+                QuickGuidePopup.quickGuidDelegate += new QuickGuidePopupUC.QuickGuidDelegate(QuickGuideReadMoreDelegate);
+                grdHomePage.Children.Add(QuickGuidePopup);
+            }
+        }
+
+        /// <summary>
+        /// Raised by LoginSystemPopupUC once LoginUC has signed someone in.
+        /// </summary>
+        private void HandledLoginSystemSignal(object sender, RoutedEventArgs e)
+        {
+            ShowMenuPage();
+        }
+
+        /// <summary>
+        /// Goes to MenuPageUC for the manager and to PersonalMenuPageUC for an employee
+        /// (HomePageUC.Menu.cs).
+        /// </summary>
+        partial void ShowMenuPage();
+
+        private void QuickGuideReadMoreDelegate()
+        {
+            if (HelpPage == null)
+            {
+                HelpPage = new HelpPageUC();
+                HelpPage.grdHelpPage.Background = Brushes.White;
+                grdHomePage.Children.Add(HelpPage);
+            }
+            HelpPage.grdHelpPage.Visibility = Visibility.Visible;
+        }
+    }
+}
