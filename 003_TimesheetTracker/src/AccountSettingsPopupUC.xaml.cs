@@ -27,12 +27,14 @@ namespace TimesheetTracker
         // Create a TST_ConnectDB object
         TST_ConnectDB.Manager manager = new TST_ConnectDB.Manager();
 
+        ChangePasswordAdminPopupUC ChangePasswordAdminPopup { get; set; }
+
         public AccountSettingsPopupUC()
         {
             // Required to initialize variables
             InitializeComponent();
 
-            Manager = new RalreLor.Manager();
+            Manager = new RalreLor.Manager() { Username = string.Empty };
             this.DataContext = Manager;
 
         }
@@ -108,6 +110,11 @@ namespace TimesheetTracker
                 Manager.Username = App.Username;
                 // Execute update account string
                 manager.Update(Manager, App.ConnectDB);
+                // The new password (CheckInput hashed it into Manager.Password)
+                if (!string.IsNullOrEmpty(pwbNewPassword.Password.Trim()))
+                {
+                    manager.UpdatePassword(Manager.Username, Manager.Password, App.ConnectDB);
+                }
 
                 if (accountSettingsPopupDelegate != null)
                 {
@@ -117,6 +124,21 @@ namespace TimesheetTracker
                 // Close the account settings popup
                 btnClose_Click(null, null);
             }
+        }
+
+        /// <summary>
+        /// Trigger click change password button: the admin password popup
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void btnChangePassword_Click(object sender, RoutedEventArgs e)
+        {
+            if (ChangePasswordAdminPopup == null)
+            {
+                ChangePasswordAdminPopup = new ChangePasswordAdminPopupUC();
+                grdAccountSettings.Children.Add(ChangePasswordAdminPopup);
+            }
+            ChangePasswordAdminPopup.grdChangePassword.Visibility = Visibility.Visible;
         }
 
         /// <summary>

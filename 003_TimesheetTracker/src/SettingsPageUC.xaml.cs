@@ -18,7 +18,7 @@ namespace TimesheetTracker
         private string YourCompanyName { get; set; }
         private BarcodeSettingsPopupUC BarcodeSettingsPopup { get; set; }
         private RegisterPopupUC RegisterPopup { get; set; }
-        private DefaultWorkingTimePopupUC DefaultWorkingTimePopup { get; set; }
+        private PersonalWorkingTimePopupUC DefaultWorkingTimePopup { get; set; }
 
         private TST_ConnectDB.Setting setting = new TST_ConnectDB.Setting();
         public SettingsPageUC()
@@ -139,7 +139,7 @@ namespace TimesheetTracker
                         }
                         else
                         {
-                            imgCompanyLogo.Source = new BitmapImage(new Uri(@"pack://application:,,,/Assets/Images/company_logo.png"));
+                            imgCompanyLogo.Source = null;
                         }
 
 
@@ -241,6 +241,7 @@ namespace TimesheetTracker
             {
                 RegisterPopup = new RegisterPopupUC();
                 RegisterPopup.registerUCDelegate += RegisterUCDelegate;
+                Grid.SetRowSpan(RegisterPopup, 2);
                 grdSettingsPage.Children.Add(RegisterPopup);
             }
 
@@ -317,7 +318,7 @@ namespace TimesheetTracker
         {
             App.IsChangedCompanyLogo = true;
             File.Delete($"{App.AvatarDirectory}/company_logo.png");
-            imgCompanyLogo.Source = new BitmapImage(new Uri(@"pack://application:,,,/Assets/Images/company_logo.png"));
+            imgCompanyLogo.Source = null;
         }
 
         private void HandledChangeLogoSignal(object sender, RoutedEventArgs e)
@@ -353,7 +354,8 @@ namespace TimesheetTracker
         {
             if (DefaultWorkingTimePopup == null)
             {
-                DefaultWorkingTimePopup = new DefaultWorkingTimePopupUC();
+                DefaultWorkingTimePopup = new PersonalWorkingTimePopupUC();
+                Grid.SetRowSpan(DefaultWorkingTimePopup, 2);
                 grdSettingsPage.Children.Add(DefaultWorkingTimePopup);
             }
 
@@ -366,6 +368,7 @@ namespace TimesheetTracker
             if (BarcodeSettingsPopup == null)
             {
                 BarcodeSettingsPopup = new BarcodeSettingsPopupUC();
+                Grid.SetRowSpan(BarcodeSettingsPopup, 2);
                 grdSettingsPage.Children.Add(BarcodeSettingsPopup);
             }
 
