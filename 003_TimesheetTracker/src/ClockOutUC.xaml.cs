@@ -31,11 +31,11 @@ namespace TimesheetTracker
             get; set;
         }
 
-        TST_ConnectDB.User user = new TST_ConnectDB.User();
-        TST_ConnectDB.Clock clock = new TST_ConnectDB.Clock();
-        TST_ConnectDB.WorkingTime workingTime = new TST_ConnectDB.WorkingTime();
-        TST_ConnectDB.CheckWarning checkWarning = new TST_ConnectDB.CheckWarning();
-        TST_ConnectDB.CheckWorkingTime checkWorkingTime = new TST_ConnectDB.CheckWorkingTime();
+        static TST_ConnectDB.User user = new TST_ConnectDB.User();
+        static TST_ConnectDB.Clock clock = new TST_ConnectDB.Clock();
+        static TST_ConnectDB.WorkingTime workingTime = new TST_ConnectDB.WorkingTime();
+        static TST_ConnectDB.CheckWarning checkWarning = new TST_ConnectDB.CheckWarning();
+        static TST_ConnectDB.CheckWorkingTime checkWorkingTime = new TST_ConnectDB.CheckWorkingTime();
 
         private void BtnClockOut_Click(object sender, RoutedEventArgs e)
         {
@@ -43,7 +43,6 @@ namespace TimesheetTracker
             {
                 DateTime clockInDate = App.ConvertFromUnitTimestamp(Clock.CheckInDate);
                 DateTime doCheckIn = clockInDate.Date;
-                double valueClockInTime = clockInDate.Hour * 3600 + clockInDate.Minute * 60 + clockInDate.Second;
 
                 //Convert to 24H System
                 int hour = ClockOutTime.HourWorkingTime.TimeValue;
@@ -60,6 +59,25 @@ namespace TimesheetTracker
                     tblNotifications.Text = this.FindResource("clock_out_time_must_be_greater_than_clock_in_time").ToString();
                     return;
                 }
+
+                if (ClockOut(Clock, clockOutDate) && clockOutDelegate != null)
+                {
+                    this.clockOutDelegate(true, Clock);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Closes the clock at clockOutDate (rate, overtime flag, duration), then stores the working
+        /// shifts it overlaps with the late/early warnings. False when the employee is not found.
+        /// </summary>
+        internal static bool ClockOut(RalreLor.Clock Clock, DateTime clockOutDate)
+        {
+            if (Clock != null)
+            {
+                DateTime clockInDate = App.ConvertFromUnitTimestamp(Clock.CheckInDate);
+                double valueClockInTime = clockInDate.Hour * 3600 + clockInDate.Minute * 60 + clockInDate.Second;
+                double valueTimeCheckOut = clockOutDate.Hour * 3600 + clockOutDate.Minute * 60 + clockOutDate.Second;
 
                 string where = string.Format("where u.[UserID] = '{0}'", Clock.UserID);
                 DataTable dtbUser = user.GetData(where, App.ConnectDB);
@@ -192,13 +210,10 @@ namespace TimesheetTracker
                         }
                     }
 
-                    if (clockOutDelegate != null)
-                    {
-                        this.clockOutDelegate(true, Clock);
-                    }
-
+                    return true;
                 }
             }
+            return false;
         }
 
         private void BtnCancel_Click(object sender, RoutedEventArgs e)

@@ -53,6 +53,22 @@ namespace TST_ConnectDB
         }
 
         /// <summary>
+        /// The employee with this username (any case), all columns; the clock page finds people so.
+        /// </summary>
+        public DataTable GetDataByUsername(string _username, ConnectDB _connectDB)
+        {
+            return _connectDB.GetDataTable("select u.* from [User] u where u.[Username] = @p0", _username);
+        }
+
+        /// <summary>
+        /// The employee with this barcode code, all columns; an empty code matches nobody.
+        /// </summary>
+        public DataTable GetDataByCode(string _code, ConnectDB _connectDB)
+        {
+            return _connectDB.GetDataTable("select u.* from [User] u where u.[Code] = @p0 and u.[Code] <> ''", _code);
+        }
+
+        /// <summary>
         /// The highest UserID, or -1 when there is no employee.
         /// </summary>
         public int GetMaxUserID(string _condition, ConnectDB _connectDB)
