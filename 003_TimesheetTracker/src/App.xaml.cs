@@ -138,6 +138,8 @@ namespace TimesheetTracker
         public static Frame MainFrame;
         public static HomePageUC HomePage;
         public static AboutAppPopupUC AboutAppPopup;
+        public static PositionPageUC PositionPage;
+        public static PayPeriodsPageUC PayPeriodsPage;
         // Still to come with their pages (MenuPageUC and PersonalMenuPageUC use them): ClockPage,
         // EmployeePage, ReportPage, SettingsPage, PositionPage, PayPeriodsPage, BackupPage,
         // CheckWarningPage, PersonalClockPage, PersonalReportPage, each typed as its ...PageUC.
