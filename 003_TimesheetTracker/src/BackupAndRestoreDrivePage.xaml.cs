@@ -329,7 +329,7 @@ namespace TimesheetTracker
         }
         private void btnDelete_Click(object sender, RoutedEventArgs e)
         {
-            CurrentDatabase = dtgDatabase.SelectedItem as Database;
+            CurrentDatabase = (sender as FrameworkElement)?.DataContext as Database ?? dtgDatabase.SelectedItem as Database;
             if (ConfirmDeletePopup == null)
             {
                 ConfirmDeletePopup = new ConfirmPopupUC();
@@ -358,7 +358,7 @@ namespace TimesheetTracker
 
         private void btnRestore_Click(object sender, RoutedEventArgs e)
         {
-            CurrentDatabase = dtgDatabase.SelectedItem as Database;
+            CurrentDatabase = (sender as FrameworkElement)?.DataContext as Database ?? dtgDatabase.SelectedItem as Database;
             if (ConfirmRestorePopup == null)
             {
                 ConfirmRestorePopup = new ConfirmPopupUC();

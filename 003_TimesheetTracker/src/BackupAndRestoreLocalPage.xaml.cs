@@ -171,7 +171,7 @@ namespace TimesheetTracker
         #region Event - btnDelete
         private void btnDelete_Click(object sender, RoutedEventArgs e)
         {
-            CurrentDatabase = dtgDatabase.SelectedItem as RalreLor.Database;
+            CurrentDatabase = (sender as FrameworkElement)?.DataContext as RalreLor.Database ?? dtgDatabase.SelectedItem as RalreLor.Database;
             if (ConfirmDeletePopup == null)
             {
                 ConfirmDeletePopup = new ConfirmPopupUC();
@@ -203,7 +203,7 @@ namespace TimesheetTracker
         #region Event - btnRestore
         private void btnRestore_Click(object sender, RoutedEventArgs e)
         {
-            CurrentDatabase = dtgDatabase.SelectedItem as RalreLor.Database;
+            CurrentDatabase = (sender as FrameworkElement)?.DataContext as RalreLor.Database ?? dtgDatabase.SelectedItem as RalreLor.Database;
             if (ConfirmRestorePopup == null)
             {
                 ConfirmRestorePopup = new ConfirmPopupUC();
