@@ -141,6 +141,7 @@ namespace TimesheetTracker
         public static PositionPageUC PositionPage;
         public static PayPeriodsPageUC PayPeriodsPage;
         public static ClockPageUC ClockPage;
+        public static BackupPageUC BackupPage;
         // Still to come with their pages (MenuPageUC and PersonalMenuPageUC use them): ClockPage,
         // EmployeePage, ReportPage, SettingsPage, PositionPage, PayPeriodsPage, BackupPage,
         // CheckWarningPage, PersonalClockPage, PersonalReportPage, each typed as its ...PageUC.
