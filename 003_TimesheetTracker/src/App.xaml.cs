@@ -138,6 +138,7 @@ namespace TimesheetTracker
         public static Frame MainFrame;
         public static HomePageUC HomePage;
         public static AboutAppPopupUC AboutAppPopup;
+        public static CheckWarningPageUC CheckWarningPage;
         // Still to come with their pages (MenuPageUC and PersonalMenuPageUC use them): ClockPage,
         // EmployeePage, ReportPage, SettingsPage, PositionPage, PayPeriodsPage, BackupPage,
         // CheckWarningPage, PersonalClockPage, PersonalReportPage, each typed as its ...PageUC.
