@@ -138,6 +138,9 @@ namespace TimesheetTracker
         public static Frame MainFrame;
         public static HomePageUC HomePage;
         public static AboutAppPopupUC AboutAppPopup;
+        public static PositionPageUC PositionPage;
+        public static PayPeriodsPageUC PayPeriodsPage;
+        public static ClockPageUC ClockPage;
         public static CheckWarningPageUC CheckWarningPage;
         // Still to come with their pages (MenuPageUC and PersonalMenuPageUC use them): ClockPage,
         // EmployeePage, ReportPage, SettingsPage, PositionPage, PayPeriodsPage, BackupPage,
