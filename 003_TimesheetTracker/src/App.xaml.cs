@@ -141,6 +141,7 @@ namespace TimesheetTracker
         public static PositionPageUC PositionPage;
         public static PayPeriodsPageUC PayPeriodsPage;
         public static ClockPageUC ClockPage;
+        public static ReportPageUC ReportPage;
         public static CheckWarningPageUC CheckWarningPage;
         // Still to come with their pages (MenuPageUC and PersonalMenuPageUC use them): ClockPage,
         // EmployeePage, ReportPage, SettingsPage, PositionPage, PayPeriodsPage, BackupPage,
