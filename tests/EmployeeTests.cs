@@ -1,4 +1,6 @@
+using System;
 using System.Data;
+using System.Linq;
 using TST_ConnectDB;
 using Xunit;
 
@@ -84,6 +86,124 @@ namespace Tests
             DataTable others = user.GetUsersHasWorkingTime("where (u.[Firstname] like '%%' or u.[Lastname] like '%%') and u.[UserID] != 2", Conn);
             Assert.Equal("First1", others.Rows[0]["Firstname"]);
             Assert.Single(others.Rows);
+        }
+
+        /// <summary>
+        /// The employee page's list query and, after an add, its query for the one new row.
+        /// </summary>
+        [Fact]
+        public void EmployeeListKeepsInactiveEmployeesAndOnesWithNoPickedLists()
+        {
+            AddUser(2, "bert", _isActive: false);
+            new User().Insert(new RalreLor.User(1) { Username = "anna", FirstName = "Anna", IsActive = true }, Conn);
+
+            DataTable list = user.GetDatas("order by u.[UserID]", Conn);
+            Assert.Equal(new[] { "anna", "bert" }, list.Rows.Cast<DataRow>().Select(r => r["Username"].ToString()));
+            Assert.Equal("", list.Rows[0]["GenderName"].ToString());
+            Assert.Equal(0.0, double.Parse(list.Rows[0]["Birthday"].ToString()));
+            Assert.False(bool.Parse(list.Rows[1]["IsActive"].ToString()));
+
+            int newUserID = user.GetMaxUserID("", Conn) + 1;
+            AddUser(newUserID, "carl");
+            Assert.Equal("carl", user.GetDatas(string.Format("where u.[UserID] = {0}", newUserID), Conn).Rows.Cast<DataRow>().Single()["Username"]);
+        }
+
+        /// <summary>
+        /// NewEmployeePopupUC's checks: the trimmed text, quotes doubled, matched with like.
+        /// </summary>
+        private bool Taken(string _column, string _text)
+        {
+            return user.GetData(string.Format("where u.[{0}] like '{1}'", _column, _text.Trim().Replace("'", "''")), Conn).Rows.Count > 0;
+        }
+
+        [Fact]
+        public void NewEmployeeChecksRefuseATakenUsernameOrCodeWhateverTheCaseOrQuotes()
+        {
+            AddUser(1, "o'neil", "Ab-01");
+            Assert.True(Taken("Username", " O'NEIL "));
+            Assert.True(Taken("Code", "ab-01"));
+            Assert.False(Taken("Username", "oneil"));
+            Assert.False(Taken("Code", "Ab-02"));
+        }
+
+        /// <summary>
+        /// What PersonalWorkingTimePopupUC.LoadWorkingTimes writes for an employee with no rows yet.
+        /// </summary>
+        private RalreLor.WorkingTime[] CreateWorkingTimes(int _userID)
+        {
+            var workingTime = new WorkingTime();
+            var days = Enum.GetNames(typeof(DayOfWeek)).Select(d => new RalreLor.WorkingTime("add") { WeekDay = d, UserID = _userID, IsWorking = true }).ToArray();
+            foreach (var day in days)
+                foreach (var shift in new[] { day.WorkingShiftItem1, day.WorkingShiftItem2, day.WorkingShiftItem3, day.WorkingShiftItem4 })
+                    workingTime.InsertWorkingShift(day, shift, Conn);
+            return days;
+        }
+
+        private DataRow Shift(int _userID, string _weekDay, int _workingShift)
+        {
+            return new WorkingTime().GetDatas(string.Format("where wt.[UserID] = {0} and wt.[WeekDay] = '{1}'", _userID, _weekDay), Conn).Select("WorkingShift = " + _workingShift)[0];
+        }
+
+        [Fact]
+        public void AShiftEditTouchesOnlyThatEmployeeWeekdayAndShift()
+        {
+            AddUser(1, "anna");
+            AddUser(2, "bert");
+            var anna = CreateWorkingTimes(1);
+            CreateWorkingTimes(2);
+            Assert.Equal(7 * 4, new WorkingTime().GetDatas("where wt.[UserID] = 1", Conn).Rows.Count);
+
+            var tuesday = anna[(int)DayOfWeek.Tuesday];
+            tuesday.WorkingShiftItem3.OpenTime = 18 * 3600;
+            tuesday.WorkingShiftItem3.CloseTime = 22 * 3600;
+            new WorkingTime().UpdateWorkingShift(tuesday, tuesday.WorkingShiftItem3, Conn);
+            anna[(int)DayOfWeek.Friday].IsWorking = false;
+            new WorkingTime().UpdateIsWorking(anna[(int)DayOfWeek.Friday], Conn);
+
+            Assert.Equal("64800", Shift(1, "Tuesday", 3)["OpenTime"].ToString());
+            Assert.Equal("-1", Shift(1, "Tuesday", 2)["OpenTime"].ToString());
+            Assert.Equal("-1", Shift(1, "Monday", 3)["OpenTime"].ToString());
+            Assert.Equal("-1", Shift(2, "Tuesday", 3)["OpenTime"].ToString());
+            Assert.Equal("-1", Shift(-1, "Tuesday", 3)["OpenTime"].ToString());
+            Assert.Equal("False", Shift(1, "Friday", 4)["IsWorking"]);
+            Assert.Equal("True", Shift(1, "Thursday", 1)["IsWorking"]);
+        }
+
+        [Fact]
+        public void CopyingTheDefaultWorkingTimeReplacesTheEmployeesOwn()
+        {
+            var sunday = new RalreLor.WorkingTime("add") { WeekDay = "Sunday", UserID = -1, IsWorking = false };
+            new WorkingTime().UpdateIsWorking(sunday, Conn);
+            var monday = new RalreLor.WorkingTime("add") { WeekDay = "Monday", UserID = -1, IsWorking = true };
+            monday.WorkingShiftItem1.OpenTime = 8 * 3600;
+            monday.WorkingShiftItem1.CloseTime = 12 * 3600;
+            new WorkingTime().UpdateWorkingShift(monday, monday.WorkingShiftItem1, Conn);
+
+            AddUser(1, "anna");
+            var days = CreateWorkingTimes(1);
+            days[(int)DayOfWeek.Monday].WorkingShiftItem2.OpenTime = 13 * 3600;
+            days[(int)DayOfWeek.Monday].WorkingShiftItem2.CloseTime = 17 * 3600;
+            new WorkingTime().UpdateWorkingShift(days[(int)DayOfWeek.Monday], days[(int)DayOfWeek.Monday].WorkingShiftItem2, Conn);
+
+            // PersonalWorkingTimePopupUC.CopyWorkingTime(-1)
+            foreach (var day in days)
+            {
+                DataTable dt = new WorkingTime().GetDatas(string.Format("where wt.[UserID] = {0} and wt.[WeekDay] = '{1}'", -1, day.WeekDay), Conn);
+                day.IsWorking = bool.Parse(dt.Select("WorkingShift = 1")[0]["IsWorking"].ToString());
+                var shifts = new[] { day.WorkingShiftItem1, day.WorkingShiftItem2, day.WorkingShiftItem3, day.WorkingShiftItem4 };
+                for (int i = 0; i < 4; i++)
+                {
+                    DataRow row = dt.Select("WorkingShift = " + (i + 1))[0];
+                    shifts[i].OpenTime = double.Parse(row["OpenTime"].ToString());
+                    shifts[i].CloseTime = double.Parse(row["CloseTime"].ToString());
+                    new WorkingTime().UpdateWorkingShift(day, shifts[i], Conn);
+                }
+            }
+
+            Assert.Equal("43200", Shift(1, "Monday", 1)["CloseTime"].ToString());
+            Assert.Equal("-1", Shift(1, "Monday", 2)["OpenTime"].ToString());
+            Assert.All(new WorkingTime().GetDatas("where wt.[UserID] = 1 and wt.[WeekDay] = 'Sunday'", Conn).Select(), r => Assert.Equal("False", r["IsWorking"]));
+            Assert.Equal("True", Shift(1, "Saturday", 3)["IsWorking"]);
         }
     }
 }
