@@ -35,8 +35,9 @@ namespace TimesheetTracker
             }
             else
             {
-                var _bitmapImage = new BitmapImage(new System.Uri(App.AvatarDefault, System.UriKind.Absolute));
-                return _bitmapImage;
+                // No default avatar art ships, so a missing resource shows no image.
+                try { return new BitmapImage(new System.Uri(App.AvatarDefault, System.UriKind.Absolute)); }
+                catch (IOException) { return null; }
             }
         }
         #endregion
