@@ -35,9 +35,8 @@ namespace TimesheetTracker
             }
             else
             {
-                // No default avatar art ships, so a missing resource shows no image.
-                try { return new BitmapImage(new System.Uri(App.AvatarDefault, System.UriKind.Absolute)); }
-                catch (IOException) { return null; }
+                var _bitmapImage = new BitmapImage(new System.Uri(App.AvatarDefault, System.UriKind.Absolute));
+                return _bitmapImage;
             }
         }
         #endregion
