@@ -144,9 +144,10 @@ namespace TimesheetTracker
         public static BackupPageUC BackupPage;
         public static ReportPageUC ReportPage;
         public static CheckWarningPageUC CheckWarningPage;
-        // Still to come with their pages (MenuPageUC and PersonalMenuPageUC use them): ClockPage,
-        // EmployeePage, ReportPage, SettingsPage, PositionPage, PayPeriodsPage, BackupPage,
-        // CheckWarningPage, PersonalClockPage, PersonalReportPage, each typed as its ...PageUC.
+        public static EmployeePageUC EmployeePage;
+        public static PersonalClockPageUC PersonalClockPage;
+        public static PersonalReportPageUC PersonalReportPage;
+        // Still to come with its page (MenuPageUC uses it): SettingsPage, typed SettingsPageUC.
         #endregion
 
         /// <summary>
