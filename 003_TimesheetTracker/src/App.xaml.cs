@@ -142,9 +142,12 @@ namespace TimesheetTracker
         public static PayPeriodsPageUC PayPeriodsPage;
         public static ClockPageUC ClockPage;
         public static BackupPageUC BackupPage;
-        // Still to come with their pages (MenuPageUC and PersonalMenuPageUC use them): ClockPage,
-        // EmployeePage, ReportPage, SettingsPage, PositionPage, PayPeriodsPage, BackupPage,
-        // CheckWarningPage, PersonalClockPage, PersonalReportPage, each typed as its ...PageUC.
+        public static ReportPageUC ReportPage;
+        public static CheckWarningPageUC CheckWarningPage;
+        public static EmployeePageUC EmployeePage;
+        public static PersonalClockPageUC PersonalClockPage;
+        public static PersonalReportPageUC PersonalReportPage;
+        // Still to come with its page (MenuPageUC uses it): SettingsPage, typed SettingsPageUC.
         #endregion
 
         /// <summary>
