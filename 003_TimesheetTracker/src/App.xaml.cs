@@ -147,7 +147,7 @@ namespace TimesheetTracker
         public static EmployeePageUC EmployeePage;
         public static PersonalClockPageUC PersonalClockPage;
         public static PersonalReportPageUC PersonalReportPage;
-        // Still to come with its page (MenuPageUC uses it): SettingsPage, typed SettingsPageUC.
+        public static SettingsPageUC SettingsPage;
         #endregion
 
         /// <summary>

@@ -350,7 +350,7 @@ namespace TimesheetTracker
             }
         }
 
-        private void HandledDefaultWorkingTimeSignal(object sender, RoutedEventArgs e)
+        private async void HandledDefaultWorkingTimeSignal(object sender, RoutedEventArgs e)
         {
             if (DefaultWorkingTimePopup == null)
             {
@@ -359,6 +359,9 @@ namespace TimesheetTracker
                 grdSettingsPage.Children.Add(DefaultWorkingTimePopup);
             }
 
+            // The default working time (user -1) in the editable list of the popup
+            await DefaultWorkingTimePopup.SetCurrentUserInfo(new RalreLor.User(-1));
+            DefaultWorkingTimePopup.LoadWorkingTimes();
             DefaultWorkingTimePopup.LoadDefaultWorkingTimes();
             DefaultWorkingTimePopup.grdWorkingTimePopup.Visibility = Visibility.Visible;
         }
