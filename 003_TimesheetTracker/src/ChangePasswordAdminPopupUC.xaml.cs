@@ -23,7 +23,7 @@ namespace TimesheetTracker
 
         private void btnWebAddress_Click(object sender, RoutedEventArgs e)
         {
-            Process.Start(new ProcessStartInfo((sender as Button).Uid));
+            Process.Start(new ProcessStartInfo((sender as Button).Uid) { UseShellExecute = true });
         }
 
         private void PasswordChanged(object sender, RoutedEventArgs e)

@@ -29,7 +29,7 @@ namespace TimesheetTracker
 
         private void btnPurchaseApp_Click(object sender, RoutedEventArgs e)
         {
-            Process.Start(new ProcessStartInfo(App.PurchaseLinkApp));
+            Process.Start(new ProcessStartInfo(App.PurchaseLinkApp) { UseShellExecute = true });
             e.Handled = true;
         }
 

@@ -230,7 +230,7 @@ namespace TimesheetTracker
 
         private void hplPurchaseNow_Click(object sender, RoutedEventArgs e)
         {
-            System.Diagnostics.ProcessStartInfo startInfo = new System.Diagnostics.ProcessStartInfo(App.PurchaseLinkApp);
+            System.Diagnostics.ProcessStartInfo startInfo = new System.Diagnostics.ProcessStartInfo(App.PurchaseLinkApp) { UseShellExecute = true };
             System.Diagnostics.Process.Start(startInfo);
             e.Handled = true;
         }
@@ -309,7 +309,7 @@ namespace TimesheetTracker
 
         private void Hyperlink_RequestNavigate(object sender, RequestNavigateEventArgs e)
         {
-            System.Diagnostics.ProcessStartInfo startInfo = new System.Diagnostics.ProcessStartInfo(e.Uri.AbsoluteUri);
+            System.Diagnostics.ProcessStartInfo startInfo = new System.Diagnostics.ProcessStartInfo(e.Uri.AbsoluteUri) { UseShellExecute = true };
             System.Diagnostics.Process.Start(startInfo);
             e.Handled = true;
         }
