@@ -33,18 +33,20 @@ namespace TimesheetTracker
         }
 
         /// <summary>
-        /// Raised by LoginSystemPopupUC once LoginUC has signed someone in.
+        /// Raised by LoginSystemPopupUC once LoginUC has signed someone in: goes to MenuPageUC for
+        /// the manager and to PersonalMenuPageUC for an employee.
         /// </summary>
         private void HandledLoginSystemSignal(object sender, RoutedEventArgs e)
         {
-            ShowMenuPage();
+            if (App.IsManager)
+            {
+                App.MainFrame.Navigate(new MenuPageUC());
+            }
+            else
+            {
+                App.MainFrame.Navigate(new PersonalMenuPageUC());
+            }
         }
-
-        /// <summary>
-        /// Goes to MenuPageUC for the manager and to PersonalMenuPageUC for an employee
-        /// (HomePageUC.Menu.cs).
-        /// </summary>
-        partial void ShowMenuPage();
 
         private void QuickGuideReadMoreDelegate()
         {
