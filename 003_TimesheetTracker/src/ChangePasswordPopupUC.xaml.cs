@@ -24,7 +24,7 @@ namespace TimesheetTracker
         #region event
         private void btnWebAddress_Click(object sender, RoutedEventArgs e)
         {
-            Process.Start(new ProcessStartInfo((sender as Button).Uid));
+            Process.Start(new ProcessStartInfo((sender as Button).Uid) { UseShellExecute = true });
         }
 
         /// <summary>

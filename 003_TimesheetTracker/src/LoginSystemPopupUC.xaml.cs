@@ -160,7 +160,7 @@ namespace TimesheetTracker
         /// <param name="e"></param>
         private void btnWebAddress_Click(object sender, RoutedEventArgs e)
         {
-            System.Diagnostics.Process.Start(new ProcessStartInfo((sender as Button).Uid));
+            System.Diagnostics.Process.Start(new ProcessStartInfo((sender as Button).Uid) { UseShellExecute = true });
         }
     }
 }
