@@ -80,6 +80,8 @@ namespace TimesheetTracker
                     return;
                 }
 
+                // Hours become seconds only now, so a refused save leaves the hours in the box.
+                PayPeriodsEdit.AdjustedHour *= 3600f;
                 if (payPeriods.Update(PayPeriodsEdit, App.ConnectDB) == 1 && editPayPeriodsDelegate != null)
                 {
                     editPayPeriodsDelegate(PayPeriodsEdit);
@@ -104,7 +106,7 @@ namespace TimesheetTracker
             float adiustedHour = 0;
             if (float.TryParse(txtAdiustedHour.Text.Trim(), out adiustedHour))
             {
-                PayPeriodsEdit.AdjustedHour = adiustedHour * 3600f;
+                PayPeriodsEdit.AdjustedHour = adiustedHour;
             }
             else
             {
