@@ -32,6 +32,17 @@ namespace Tests
         }
 
         [Fact]
+        public void DeletingAHeldPositionKeepsItsEmployeesListed()
+        {
+            AddUser(1, "anna");
+            Assert.Equal(1, position.Delete(1, Conn));
+
+            DataRow row = new User().GetDatas("order by u.[Username]", Conn).Rows[0];
+            Assert.Equal("anna", row["Username"]);
+            Assert.Equal("", row["PositionName"].ToString());
+        }
+
+        [Fact]
         public void PayPeriodIsCreatedCheckedForDuplicatesAndEdited()
         {
             AddUser(1, "anna");
