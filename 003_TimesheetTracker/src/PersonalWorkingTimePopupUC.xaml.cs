@@ -76,17 +76,17 @@ namespace TimesheetTracker
                         }
                         else
                         {
-                            _workingTime = new RalreLor.WorkingTime(FindResource("add").ToString())
+                            _workingTime = new RalreLor.WorkingTime(Application.Current.FindResource("add").ToString())
                             {
                                 WeekDay = weekday,
                                 UserID = -1,
                                 IsWorking = true
                             };
                             
-                            workingTime.InsertWorkingShift(_workingTime, new WorkingShiftItem(FindResource("add").ToString(), 1, -1, -1), App.ConnectDB);
-                            workingTime.InsertWorkingShift(_workingTime, new WorkingShiftItem(FindResource("add").ToString(), 2, -1, -1), App.ConnectDB);
-                            workingTime.InsertWorkingShift(_workingTime, new WorkingShiftItem(FindResource("add").ToString(), 3, -1, -1), App.ConnectDB);
-                            workingTime.InsertWorkingShift(_workingTime, new WorkingShiftItem(FindResource("add").ToString(), 4, -1, -1), App.ConnectDB);
+                            workingTime.InsertWorkingShift(_workingTime, new WorkingShiftItem(Application.Current.FindResource("add").ToString(), 1, -1, -1), App.ConnectDB);
+                            workingTime.InsertWorkingShift(_workingTime, new WorkingShiftItem(Application.Current.FindResource("add").ToString(), 2, -1, -1), App.ConnectDB);
+                            workingTime.InsertWorkingShift(_workingTime, new WorkingShiftItem(Application.Current.FindResource("add").ToString(), 3, -1, -1), App.ConnectDB);
+                            workingTime.InsertWorkingShift(_workingTime, new WorkingShiftItem(Application.Current.FindResource("add").ToString(), 4, -1, -1), App.ConnectDB);
                         }
                         Dispatcher.Invoke(() =>
                         {
@@ -134,7 +134,7 @@ namespace TimesheetTracker
                         }
                         else
                         {
-                            _workingTime = new RalreLor.WorkingTime(FindResource("add").ToString())
+                            _workingTime = new RalreLor.WorkingTime(Application.Current.FindResource("add").ToString())
                             {
                                 WeekDay = weekday,
                                 UserID = CurrentUser.UserID,
@@ -142,10 +142,10 @@ namespace TimesheetTracker
                             };
 
                             
-                            workingTime.InsertWorkingShift(_workingTime, new WorkingShiftItem(FindResource("add").ToString(), 1, -1, -1), App.ConnectDB);
-                            workingTime.InsertWorkingShift(_workingTime, new WorkingShiftItem(FindResource("add").ToString(), 2, -1, -1), App.ConnectDB);
-                            workingTime.InsertWorkingShift(_workingTime, new WorkingShiftItem(FindResource("add").ToString(), 3, -1, -1), App.ConnectDB);
-                            workingTime.InsertWorkingShift(_workingTime, new WorkingShiftItem(FindResource("add").ToString(), 4, -1, -1), App.ConnectDB);
+                            workingTime.InsertWorkingShift(_workingTime, new WorkingShiftItem(Application.Current.FindResource("add").ToString(), 1, -1, -1), App.ConnectDB);
+                            workingTime.InsertWorkingShift(_workingTime, new WorkingShiftItem(Application.Current.FindResource("add").ToString(), 2, -1, -1), App.ConnectDB);
+                            workingTime.InsertWorkingShift(_workingTime, new WorkingShiftItem(Application.Current.FindResource("add").ToString(), 3, -1, -1), App.ConnectDB);
+                            workingTime.InsertWorkingShift(_workingTime, new WorkingShiftItem(Application.Current.FindResource("add").ToString(), 4, -1, -1), App.ConnectDB);
                         }
                         Dispatcher.Invoke(() =>
                         {
@@ -175,7 +175,7 @@ namespace TimesheetTracker
             _workingShiftItem.WorkingShift = _workingShift;
 
             if (_workingShiftItem.OpenTime == -1 || _workingShiftItem.CloseTime == -1)
-                _workingShiftItem.Title = FindResource("add").ToString();
+                _workingShiftItem.Title = Application.Current.FindResource("add").ToString();
 
             if (_workingTime != null)
                 workingTime.UpdateWorkingShift(_workingTime, _workingShiftItem, App.ConnectDB);
