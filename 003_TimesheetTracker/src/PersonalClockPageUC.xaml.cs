@@ -119,8 +119,11 @@ namespace TimesheetTracker
 
                                 if (clock.CheckOutDate <= 0)
                                 {
-                                    clock.CheckOutSolidColorBrush = System.Windows.Application.Current.FindResource("redF94F4F") as SolidColorBrush;
-                                    clock.WorkingShift = FindResource("none").ToString();
+                                    this.Dispatcher.Invoke(new Action(() =>
+                                    {
+                                        clock.CheckOutSolidColorBrush = System.Windows.Application.Current.FindResource("redF94F4F") as SolidColorBrush;
+                                        clock.WorkingShift = FindResource("none").ToString();
+                                    }));
                                 }
                                 else
                                 {

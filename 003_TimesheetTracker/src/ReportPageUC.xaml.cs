@@ -157,10 +157,10 @@ namespace TimesheetTracker
                                 };
                                 totalSalary += _report.Salary;
                                 int checking = clock.GetForgotToClockOut(_report.UserID, StartTimestamp, EndTimestamp, App.ConnectDB);
-                                _report.Warning = checking == 0 ? "" : $"{FindResource("no_check_out")} ({checking})";
 
                                 this.Dispatcher.Invoke((Action)(() =>
                                 {
+                                    _report.Warning = checking == 0 ? "" : $"{FindResource("no_check_out")} ({checking})";
                                     reports.Add(_report);
                                     runTotal.Text = reports.Count.ToString();
                                 }));
