@@ -38,6 +38,8 @@ namespace TimesheetTracker
         /// </summary>
         private void HandledLoginSystemSignal(object sender, RoutedEventArgs e)
         {
+            // Each new menu page adds its own about popup; the old one stays in the old page.
+            App.AboutAppPopup = null;
             if (App.IsManager)
             {
                 App.MainFrame.Navigate(new MenuPageUC());
