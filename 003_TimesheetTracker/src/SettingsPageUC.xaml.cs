@@ -277,7 +277,22 @@ namespace TimesheetTracker
                             stpDownload.Visibility = Visibility.Collapsed;
                         }));
 
-                        string TheLatestVersion = (XDocument.Load(App.VersionLinkApp)).Element("CurrentVersion").Value;
+                        string TheLatestVersion;
+                        try
+                        {
+                            TheLatestVersion = (XDocument.Load(App.VersionLinkApp)).Element("CurrentVersion").Value;
+                        }
+                        catch (Exception)
+                        {
+                            // No answer from the version address (a throw here would end the program): offer the check again.
+                            this.Dispatcher.Invoke(new Action(() =>
+                            {
+                                tblCheckForUpdate.Visibility = Visibility.Visible;
+                                stpPleaseWaitingCheckForUpdate.Visibility = Visibility.Collapsed;
+                            }));
+                            IsCheckForUpdateClicked = false;
+                            return;
+                        }
                         Thread.Sleep(1000);
                         if (TheLatestVersion.CompareTo(App.CurrentVersion) > 0)
                         {
