@@ -16,15 +16,25 @@ namespace TimesheetTracker
         }
 
         /// <summary>
-        /// Pages are left only through their own buttons; no journal, so no key goes back past a
-        /// sign-out.
+        /// The pages a menu opens have no way out of their own, so btnBack goes back through the
+        /// journal to the menu; the journal starts again at each menu and at the home page, so
+        /// nothing goes back past a login or a sign-out.
         /// </summary>
         private void frmMain_Navigated(object sender, NavigationEventArgs e)
         {
-            while (frmMain.CanGoBack)
+            if (e.Content == App.HomePage || e.Content is MenuPageUC || e.Content is PersonalMenuPageUC)
             {
-                frmMain.RemoveBackEntry();
+                while (frmMain.CanGoBack)
+                {
+                    frmMain.RemoveBackEntry();
+                }
             }
+            btnBack.Visibility = frmMain.CanGoBack ? Visibility.Visible : Visibility.Collapsed;
+        }
+
+        private void btnBack_Click(object sender, RoutedEventArgs e)
+        {
+            frmMain.GoBack();
         }
     }
 }
