@@ -14,7 +14,7 @@ namespace Tests
         private readonly Clock clock = new Clock();
 
         [Fact]
-        public void EmployeeIsFoundByUsernameInAnyCaseOrByTheExactCode()
+        public void EmployeeIsFoundByUsernameInAnyCaseByTheExactCodeOrByUserID()
         {
             AddUser(1, "anna", "A_1");
             AddUser(2, "bert");
@@ -28,6 +28,7 @@ namespace Tests
             Assert.Single(user.GetDataByCode("A_1", Conn).Rows);
             Assert.Empty(user.GetDataByCode("A%1", Conn).Rows);
             Assert.Empty(user.GetDataByCode("", Conn).Rows);
+            Assert.Equal("bert", user.GetDataByUserID(2, Conn).Rows[0]["Username"]);
         }
 
         [Fact]

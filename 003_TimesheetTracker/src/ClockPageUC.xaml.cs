@@ -76,9 +76,9 @@ namespace TimesheetTracker
         }
 
         /// <summary>
-        /// The employee of the username (or of the barcode code while barcodes are used), with the
-        /// password checked while one is required; null, after showing why, for an empty field, an
-        /// unknown or inactive employee or a wrong password.
+        /// The employee of the username (or, while barcodes are used, of the barcode code or the
+        /// printed barcode), with the password checked while one is required; null, after showing
+        /// why, for an empty field, an unknown or inactive employee or a wrong password.
         /// </summary>
         private DataRow FindEmployee()
         {
@@ -95,6 +95,12 @@ namespace TimesheetTracker
             }
 
             DataTable employees = App.UsingBarcode ? user.GetDataByCode(key, App.ConnectDB) : user.GetDataByUsername(key, App.ConnectDB);
+            int barcodeUserID;
+            if (App.UsingBarcode && employees.Rows.Count == 0 && int.TryParse(key, out barcodeUserID) && App.FormartBarcodeString(barcodeUserID) == key)
+            {
+                // The barcodes the program prints (SaveBarcodesPopupUC, EmployeeBarcodePopupUC) carry the UserID.
+                employees = user.GetDataByUserID(barcodeUserID, App.ConnectDB);
+            }
             if (employees.Rows.Count == 0)
             {
                 ShowNotification("employee_not_found");

@@ -69,6 +69,14 @@ namespace TST_ConnectDB
         }
 
         /// <summary>
+        /// The employee with this UserID, all columns; the clock page finds a printed barcode so.
+        /// </summary>
+        public DataTable GetDataByUserID(int _userID, ConnectDB _connectDB)
+        {
+            return _connectDB.GetDataTable("select u.* from [User] u where u.[UserID] = @p0", _userID);
+        }
+
+        /// <summary>
         /// The highest UserID, or -1 when there is no employee.
         /// </summary>
         public int GetMaxUserID(string _condition, ConnectDB _connectDB)
