@@ -200,7 +200,7 @@ namespace TimesheetTracker
                     case "RequiredPassword": RequiredPassword = bool.Parse(value); break;
                     case "CheckInWithOvertime": CheckInWithOvertime = bool.Parse(value); break;
                     case "ShowQuickGuide": ShowQuickGuide = bool.Parse(value); break;
-                    case "YourCompanyName": YourCompanyName = value; break;
+                    case "YourCompanyName": YourCompanyName = value; Current.Resources["your_company_name"] = value; break;
                     case "DefaultUserPassword": DefaultUserPassword = value; break;
                     case "CurrentLanguage": CurrentLanguage = int.Parse(value); break;
                     case "EmailAccount": EmailAccount = value; break;
