@@ -25,10 +25,7 @@ namespace Tests
         /// </summary>
         private void ClockOutAsTheScreenDoes(RalreLor.Clock _clock, double _checkOutDate)
         {
-            DataRow userRow = new User().GetData(string.Format("where u.[UserID] = '{0}'", _clock.UserID), Conn).Rows[0];
-            _clock.CheckOutDate = _checkOutDate;
-            _clock.HrsRate = double.Parse(userRow["HrsRate"].ToString());
-            clock.CheckOut(_clock, Conn);
+            ClockOut(_clock, _checkOutDate);
 
             DateTime clockIn = DateTimeOffset.FromUnixTimeSeconds((long)_clock.CheckInDate).LocalDateTime;
             DateTime clockOut = DateTimeOffset.FromUnixTimeSeconds((long)_checkOutDate).LocalDateTime;

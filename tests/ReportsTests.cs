@@ -30,13 +30,6 @@ namespace Tests
             new CheckWarning().Insert(new RalreLor.CheckWarning { CheckWorkingTimeID = new CheckWorkingTime().GetMaxCheckWorkingTimeID("", Conn), Warning = "come_in_late", Value = "3600", ActionDate = -1 }, Conn);
         }
 
-        private void ClockOut(RalreLor.Clock _clock, double _checkOutDate)
-        {
-            _clock.CheckOutDate = _checkOutDate;
-            _clock.HrsRate = _clock.UserID == 1 ? 10 : 20;
-            clock.CheckOut(_clock, Conn);
-        }
-
         /// <summary>
         /// ReportPageUC.GetDatas with no payee type chosen.
         /// </summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.IO;
 using TST_ConnectDB;
 
@@ -54,6 +55,17 @@ namespace Tests
             var clock = new RalreLor.Clock { UserID = _userID, CheckInDate = _checkInDate, CheckInNote = "in" };
             clock.CheckID = new Clock().CheckIn(clock, Conn);
             return clock;
+        }
+
+        /// <summary>
+        /// Closes the clock at the employee's hourly rate, as ClockOutUC does without overtime.
+        /// </summary>
+        protected void ClockOut(RalreLor.Clock _clock, double _checkOutDate)
+        {
+            DataRow userRow = new User().GetData(string.Format("where u.[UserID] = '{0}'", _clock.UserID), Conn).Rows[0];
+            _clock.CheckOutDate = _checkOutDate;
+            _clock.HrsRate = double.Parse(userRow["HrsRate"].ToString());
+            new Clock().CheckOut(_clock, Conn);
         }
     }
 }
