@@ -1,6 +1,8 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Data;
+using System.Net;
+using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -25,6 +27,7 @@ namespace TimesheetTracker
             cldUCEnd.tblTitle.SetResourceReference(TextBlock.TextProperty, "end");
             
             dtgWarnings.ItemsSource = checkWarnings;
+            DispatcherTimer.Tick += (obj, re) => { DispatcherTimer.Stop(); PrintForm.Close(); };
         }
         private async void WarningsPage_Loaded(object sender, RoutedEventArgs e)
         {
@@ -175,9 +178,44 @@ namespace TimesheetTracker
         #endregion
 
         #region Button
+        readonly System.Windows.Forms.Form PrintForm = new System.Windows.Forms.Form { Width = 600, Height = 900, StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen, Opacity = 0 };
+        readonly System.Windows.Threading.DispatcherTimer DispatcherTimer = new System.Windows.Threading.DispatcherTimer { Interval = new TimeSpan(0) };
+
+        // Prints the listed warnings as the report pages print: an HTML table in the web browser's print preview.
         private void btnPrint_Click(object sender, RoutedEventArgs e)
         {
+            System.Windows.Forms.WebBrowser webBrowser = new System.Windows.Forms.WebBrowser();
+            webBrowser.DocumentText = CreateHTML();
+            webBrowser.DocumentCompleted += webBrowser_DocumentCompleted;
+        }
 
+        private void webBrowser_DocumentCompleted(object sender, System.Windows.Forms.WebBrowserDocumentCompletedEventArgs e)
+        {
+            System.Windows.Forms.WebBrowser browser = (System.Windows.Forms.WebBrowser)sender;
+            browser.Parent = PrintForm;
+            DispatcherTimer.Start();
+            PrintForm.ShowDialog();
+            browser.ShowPrintPreviewDialog();
+        }
+
+        private string CreateHTML()
+        {
+            StringBuilder html = new StringBuilder();
+            html.Append("<html><head><meta http-equiv='Content-Type' content='text/html; charset=utf-8' />");
+            html.Append("<style>td {color:#212121; font-size:12px;} th {color:#212121; font-size:14px; text-align:left; font-weight:550; padding-bottom:10px;} table {border-collapse: collapse; margin-top:20px; width:100%;}</style>");
+            html.Append("</head><body>");
+            TimestampToDateConverter converter = new TimestampToDateConverter();
+            html.AppendFormat("<p>{0}: {1} - {2}</p>", FindResource("warnings"), converter.Convert(StartTimestamp, null, null, null), converter.Convert(EndTimestamp, null, null, null));
+            html.Append("<table>");
+            html.AppendFormat("<tr><th>{0}</th> <th>{1}</th> <th>{2}</th> <th>{3}</th> <th>{4}</th> <th>{5} : {6}</th> <th></th></tr>",
+                FindResource("username"), FindResource("first_name"), FindResource("last_name"), FindResource("violation"), FindResource("duration"), FindResource("open_time"), FindResource("close_time"));
+            foreach (RalreLor.CheckWarning item in checkWarnings)
+            {
+                html.AppendFormat("<tr><td>{0}</td> <td>{1}</td> <td>{2}</td> <td>{3}</td> <td>{4}</td> <td>{5}</td> <td>{6}{7}</td></tr>",
+                    WebUtility.HtmlEncode(item.Username), WebUtility.HtmlEncode(item.FirstName), WebUtility.HtmlEncode(item.LastName), item.Warning, item.DurationWarning, item.WorkingShift, item.ActionTime, item.ActionTimeValue);
+            }
+            html.Append("</table></body></html>");
+            return html.ToString();
         }
         #endregion
 

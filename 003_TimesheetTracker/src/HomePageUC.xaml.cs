@@ -1,3 +1,4 @@
+using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -24,6 +25,12 @@ namespace TimesheetTracker
         private void HomePageUC_Loaded(object sender, RoutedEventArgs e)
         {
             loginSystemPopupUC.grdLoginSystem.Visibility = Visibility.Visible;
+            // The company logo that the settings page saves, read again after it changes it.
+            if (imgCompanyLogo.Source == null || App.IsChangedCompanyLogo)
+            {
+                App.IsChangedCompanyLogo = false;
+                imgCompanyLogo.Source = File.Exists($"{App.AvatarDirectory}/company_logo.png") ? (ImageSource)new UserIDToBitmapImageConverter().Convert("company_logo", null, null, null) : null;
+            }
             if (App.ShowQuickGuide && QuickGuidePopup == null)
             {
                 QuickGuidePopup = new QuickGuidePopupUC();

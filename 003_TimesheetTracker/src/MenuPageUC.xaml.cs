@@ -78,6 +78,7 @@ namespace TimesheetTracker
         }
         private void AccountSettingsPopupDelegate(string _firstName)
         {
+            App.FirstName = _firstName;
             runFirstName.Text = _firstName;            
         }
 

@@ -104,12 +104,14 @@ namespace TimesheetTracker
 
         private void chkDoNotShowAgain_Checked(object sender, RoutedEventArgs e)
         {
+            App.ShowQuickGuide = false;
             RalreLor.Setting _setting = new RalreLor.Setting("ShowQuickGuide", false.ToString());
             setting.Update(_setting, App.ConnectDB);
         }
 
         private void chkDoNotShowAgain_Unchecked(object sender, RoutedEventArgs e)
         {
+            App.ShowQuickGuide = true;
             RalreLor.Setting _setting = new RalreLor.Setting("ShowQuickGuide", true.ToString());
             setting.Update(_setting, App.ConnectDB);
         }
