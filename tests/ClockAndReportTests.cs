@@ -143,7 +143,7 @@ namespace Tests
             ClockOutAsTheScreenDoes(ClockIn(1, Timestamp(1, 8)), Timestamp(1, 12));
             ClockOutAsTheScreenDoes(ClockIn(1, Timestamp(1, 13)), Timestamp(1, 17));
 
-            Assert.Equal(new[] { "come_back", "come_away" }, Warnings("").Rows.Cast<DataRow>().Select(r => r["Warning"].ToString()));
+            Assert.Equal(new[] { "come_away", "come_back" }, Warnings("").Rows.Cast<DataRow>().Select(r => r["Warning"].ToString()));
         }
 
         [Fact]

@@ -25,14 +25,14 @@ namespace TST_ConnectDB
         }
 
         /// <summary>
-        /// The employee's matches of this shift on the calendar day (local time) of _day, in time order.
+        /// The employee's matches of this shift on the calendar day (local time) of _day, newest first.
         /// </summary>
         public DataTable GetDatas(DateTime _day, int _userID, int _workingShift, ConnectDB _connectDB)
         {
             double dayStart = new DateTimeOffset(_day.Date).ToUnixTimeSeconds();
             return _connectDB.GetDataTable(@"select cwt.* from [CheckWorkingTime] cwt join [Clock] c on c.[CheckID] = cwt.[CheckID]
                 where c.[UserID] = @p0 and cwt.[WorkingShift] = @p1 and c.[CheckInDate] >= @p2 and c.[CheckInDate] < @p3
-                order by c.[CheckInDate], cwt.[CheckWorkingTimeID]",
+                order by c.[CheckInDate] desc, cwt.[CheckWorkingTimeID] desc",
                 _userID, _workingShift, dayStart, dayStart + 86400);
         }
 
