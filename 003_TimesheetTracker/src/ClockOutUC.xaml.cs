@@ -45,8 +45,8 @@ namespace TimesheetTracker
                 DateTime doCheckIn = clockInDate.Date;
 
                 //Convert to 24H System
-                int hour = ClockOutTime.HourWorkingTime.TimeValue;
-                if (!ClockOutTime.IsAMSelected && ClockOutTime.HourWorkingTime.TimeValue < 12)
+                int hour = ClockOutTime.HourWorkingTime.TimeValue % 12;
+                if (!ClockOutTime.IsAMSelected)
                 {
                     hour += 12;
                 }

@@ -100,15 +100,15 @@ namespace TimesheetTracker
                 WorkingShift = new RalreLor.WorkingShiftItem();
             }
 
-            int openHour = OpenTime.HourWorkingTime.TimeValue;
-            if (!OpenTime.IsAMSelected && OpenTime.HourWorkingTime.TimeValue < 12)
+            int openHour = OpenTime.HourWorkingTime.TimeValue % 12;
+            if (!OpenTime.IsAMSelected)
             {
                 openHour += 12;
             }
             WorkingShift.OpenTime = (openHour * 60 * 60) + (OpenTime.MinuteWorkingTime.TimeValue * 60) + OpenTime.SecondWorkingTime.TimeValue;
 
-            int closeHour = CloseTime.HourWorkingTime.TimeValue;
-            if (!CloseTime.IsAMSelected && CloseTime.HourWorkingTime.TimeValue < 12)
+            int closeHour = CloseTime.HourWorkingTime.TimeValue % 12;
+            if (!CloseTime.IsAMSelected)
             {
                 closeHour += 12;
             }
