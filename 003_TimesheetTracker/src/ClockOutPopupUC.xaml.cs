@@ -43,10 +43,10 @@ namespace TimesheetTracker
 
         public async void GetDatas(int _userID, double _periodStart, double _periodEnd)
         {
+            clocks.Clear();
             DataTable table = clock.GetDatas(_userID, _periodStart, _periodEnd, App.ConnectDB);
             if (table != null && table.Rows.Count > 0)
             {
-                clocks.Clear();
                 foreach (DataRow dr in table.Rows)
                 {
                     clocks.Add(new RalreLor.Clock()
