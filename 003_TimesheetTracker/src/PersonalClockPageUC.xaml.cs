@@ -199,12 +199,8 @@ namespace TimesheetTracker
 
         private void btnBack_Click(object sender, RoutedEventArgs e)
         {
-            if (App.EmployeePage == null)
-            {
-                App.EmployeePage = new EmployeePageUC();
-            }
             App.UserID = 0;
-            App.MainFrame.Navigate(App.EmployeePage);
+            App.MainFrame.GoBack();
         }
 
         #region PRINT REPORT
