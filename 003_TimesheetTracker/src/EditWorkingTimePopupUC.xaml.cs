@@ -57,7 +57,7 @@ namespace TimesheetTracker
             else
             {
                 OpenTime.IsAMSelected = true;
-                OpenTime.HourWorkingTime.TimeValue = _openTime.Hours;
+                OpenTime.HourWorkingTime.TimeValue = _openTime.Hours == 0 ? 12 : _openTime.Hours;
             }
 
             OpenTime.MinuteWorkingTime.TimeValue = _openTime.Minutes;
@@ -78,7 +78,7 @@ namespace TimesheetTracker
             else
             {
                 CloseTime.IsAMSelected = true;
-                CloseTime.HourWorkingTime.TimeValue = _closeTime.Hours;
+                CloseTime.HourWorkingTime.TimeValue = _closeTime.Hours == 0 ? 12 : _closeTime.Hours;
             }
 
             CloseTime.MinuteWorkingTime.TimeValue = _closeTime.Minutes;
