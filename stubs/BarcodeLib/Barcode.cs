@@ -10,8 +10,8 @@ using ZXing.Common;
 
 namespace BarcodeLib
 {
-    /// <summary>The symbologies ZXing.Net can write.</summary>
-    public enum TYPE { CODE128, CODE39, CODE93, Codabar, EAN13, EAN8, UPCA, UPCE, ITF14, MSI, QRCode, DataMatrix, PDF417, Aztec }
+    /// <summary>The symbologies ZXing.Net can write that take any 8-digit number (the program's barcodes are UserIDs).</summary>
+    public enum TYPE { CODE128, CODE39, CODE93, Codabar, ITF14, MSI, QRCode, DataMatrix, PDF417, Aztec }
 
     public enum SaveTypes { UNSPECIFIED, BMP, GIF, JPG, PNG, TIFF }
 
@@ -25,8 +25,6 @@ namespace BarcodeLib
         {
             { TYPE.CODE128, BarcodeFormat.CODE_128 }, { TYPE.CODE39, BarcodeFormat.CODE_39 },
             { TYPE.CODE93, BarcodeFormat.CODE_93 }, { TYPE.Codabar, BarcodeFormat.CODABAR },
-            { TYPE.EAN13, BarcodeFormat.EAN_13 }, { TYPE.EAN8, BarcodeFormat.EAN_8 },
-            { TYPE.UPCA, BarcodeFormat.UPC_A }, { TYPE.UPCE, BarcodeFormat.UPC_E },
             { TYPE.ITF14, BarcodeFormat.ITF }, { TYPE.MSI, BarcodeFormat.MSI },
             { TYPE.QRCode, BarcodeFormat.QR_CODE }, { TYPE.DataMatrix, BarcodeFormat.DATA_MATRIX },
             { TYPE.PDF417, BarcodeFormat.PDF_417 }, { TYPE.Aztec, BarcodeFormat.AZTEC },
