@@ -109,11 +109,11 @@ namespace Tests
         }
 
         /// <summary>
-        /// NewEmployeePopupUC's checks: the trimmed text, quotes doubled, matched with like.
+        /// NewEmployeePopupUC's checks: the trimmed text, quotes doubled, matched with like, the form's UserID left out.
         /// </summary>
-        private bool Taken(string _column, string _text)
+        private bool Taken(string _column, string _text, int _userID = 0)
         {
-            return user.GetData(string.Format("where u.[{0}] like '{1}'", _column, _text.Trim().Replace("'", "''")), Conn).Rows.Count > 0;
+            return user.GetData(string.Format("where u.[{0}] like '{1}' and u.[UserID] <> {2}", _column, _text.Trim().Replace("'", "''"), _userID), Conn).Rows.Count > 0;
         }
 
         [Fact]
@@ -124,6 +124,35 @@ namespace Tests
             Assert.True(Taken("Code", "ab-01"));
             Assert.False(Taken("Username", "oneil"));
             Assert.False(Taken("Code", "Ab-02"));
+        }
+
+        /// <summary>
+        /// The Employees page's edit: the form's checks leave the employee out, and its empty password box keeps the stored one.
+        /// </summary>
+        [Fact]
+        public void EditedEmployeeIsStoredAndKeepsThePasswordUnlessANewOneIsTyped()
+        {
+            var anna = AddUser(1, "anna");
+            AddUser(2, "bert");
+            Assert.False(Taken("Username", "anna", 1));
+            Assert.True(Taken("Username", "bert", 1));
+
+            anna.FirstName = "Ann";
+            anna.HrsRate = 12;
+            anna.IsActive = false;
+            anna.Password = "";
+            Assert.Equal(1, user.Update(anna, Conn));
+            DataRow row = user.GetData("where u.[UserID] = 1", Conn).Rows[0];
+            Assert.Equal("Ann", row["FirstName"]);
+            Assert.Equal(12.0, Convert.ToDouble(row["HrsRate"]));
+            Assert.Equal("False", row["IsActive"]);
+            Assert.Equal("pw", row["Password"]);
+
+            anna.IsActive = true;
+            anna.Password = "newhash";
+            user.Update(anna, Conn);
+            Assert.Single(user.LoginSystem("anna", "newhash", Conn).Rows);
+            Assert.Single(user.LoginSystem("bert", "pw", Conn).Rows);
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Data;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
@@ -14,7 +15,6 @@ namespace TimesheetTracker
         #region parameter
         NewEmployeePopupUC NewEmployeePopup { get; set; }
         EmployeeInfoPopupUC EmployeeInfoPopup { get; set; }
-        ChangePasswordPopupUC ChangePasswordPopup { get; set; }
         PersonalWorkingTimePopupUC PersonalWorkingTimePopup { get; set; }
         SaveBarcodesPopupUC SaveBarcodesPopup { get; set; }
 
@@ -52,7 +52,9 @@ namespace TimesheetTracker
                         FirstName = dr["FirstName"].ToString(),
                         LastName = dr["LastName"].ToString(),
                         Birthday = double.Parse(dr["Birthday"].ToString()),
+                        GenderID = int.Parse(dr["GenderID"].ToString()),
                         GenderName = dr["GenderName"].ToString(),
+                        PositionID = int.Parse(dr["PositionID"].ToString()),
                         PositionName = dr["PositionName"].ToString(),
                         Phone = dr["Phone"].ToString(),
                         Email = dr["Email"].ToString(),
@@ -60,6 +62,7 @@ namespace TimesheetTracker
                         City = dr["City"].ToString(),
                         State = dr["State"].ToString(),
                         Zipcode = dr["Zipcode"].ToString(),
+                        PayeeTypeID = int.Parse(dr["PayeeTypeID"].ToString()),
                         PayeeTypeName = dr["PayeeTypeName"].ToString(),
                         HrsRate = double.Parse(dr["HrsRate"].ToString()),
                         OvertimeRate = double.Parse(dr["OvertimeRate"].ToString()),
@@ -80,20 +83,33 @@ namespace TimesheetTracker
         #region NEW EMPLOYEE
         private void btnNewEmployee_Click(object sender, RoutedEventArgs e)
         {
+            ShowEmployeeForm(new RalreLor.User() { IsActive = true, UseDefaultWorkingTime = true });
+        }
+
+        /// <summary>
+        /// The new-employee form; given an employee of the list (UserID set), it edits that one.
+        /// </summary>
+        private void ShowEmployeeForm(RalreLor.User _user)
+        {
             if (NewEmployeePopup == null)
             {
                 NewEmployeePopup = new NewEmployeePopupUC();
                 NewEmployeePopup.newEmployeeUCDelegate += new NewEmployeePopupUC.NewEmployeeUCDelegate(NewEmployeeDelegate);
                 grdEmployeePage.Children.Add(NewEmployeePopup);
             }
-            NewEmployeePopup.SetData(new RalreLor.User() { IsActive = true, UseDefaultWorkingTime = true });
+            NewEmployeePopup.SetData(_user);
             NewEmployeePopup.grdNewEmployee.Visibility = Visibility.Visible;
         }
 
         private void NewEmployeeDelegate(RalreLor.User _user)
         {
-            // The popup keeps its user for the next one, so the list gets the stored row.
+            // The popup keeps its user for the next one, so the list gets the stored row; an edited one in its place.
+            int index = Users.IndexOf(Users.FirstOrDefault(u => u.UserID == _user.UserID));
+            if (index >= 0)
+                Users.RemoveAt(index);
             AddUsers(string.Format("where u.[UserID] = {0}", _user.UserID));
+            if (index >= 0)
+                Users.Move(Users.Count - 1, index);
         }
         #endregion
 
@@ -103,22 +119,20 @@ namespace TimesheetTracker
             if (EmployeeInfoPopup == null)
             {
                 EmployeeInfoPopup = new EmployeeInfoPopupUC();
-                EmployeeInfoPopup.Tap += new RoutedEventHandler(HandledEmployeeChangePasswordSignal);
+                EmployeeInfoPopup.Tap += new RoutedEventHandler(HandledEmployeeEditSignal);
                 grdEmployeePage.Children.Add(EmployeeInfoPopup);
             }
             EmployeeInfoPopup.DataContext = UserOf(sender);
             EmployeeInfoPopup.grdEmployeeInfo.Visibility = Visibility.Visible;
         }
 
-        private async void HandledEmployeeChangePasswordSignal(object sender, RoutedEventArgs e)
+        /// <summary>
+        /// Edit and Change password both open the employee's form: its password box sets a new password.
+        /// </summary>
+        private void HandledEmployeeEditSignal(object sender, RoutedEventArgs e)
         {
-            if (ChangePasswordPopup == null)
-            {
-                ChangePasswordPopup = new ChangePasswordPopupUC();
-                grdEmployeePage.Children.Add(ChangePasswordPopup);
-            }
-            ChangePasswordPopup.grdChangePassword.Visibility = Visibility.Visible;
-            await Task.Delay(0);
+            EmployeeInfoPopup.grdEmployeeInfo.Visibility = Visibility.Hidden;
+            ShowEmployeeForm(EmployeeInfoPopup.DataContext as RalreLor.User);
         }
         #endregion
 

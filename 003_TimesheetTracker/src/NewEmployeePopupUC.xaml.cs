@@ -27,6 +27,7 @@ namespace TimesheetTracker
 
         private RalreLor.User CurrentUser { get; set; }
         private bool IsAvatarChanged { get; set; }
+        private bool IsEdit { get; set; }
         private TST_ConnectDB.User user = new TST_ConnectDB.User();
 
         public NewEmployeePopupUC()
@@ -36,16 +37,21 @@ namespace TimesheetTracker
             this.DataContext = CurrentUser;
         }
 
+        /// <summary>
+        /// A new employee (UserID 0) gets the next UserID; one of the list (UserID set) is edited.
+        /// </summary>
         public async void SetData(RalreLor.User _user)
         {
+            IsEdit = _user.UserID != 0;
             var userId = this.user.GetMaxUserID("", App.ConnectDB);
-            CurrentUser.UserID = (userId != -1 ? userId + 1 : 1);
-            CurrentUser.AvatarUserID = 0;
+            CurrentUser.UserID = IsEdit ? _user.UserID : (userId != -1 ? userId + 1 : 1);
+            CurrentUser.AvatarUserID = IsEdit ? _user.UserID : 0;
+            positionsUC.LoadPositions();
 
             CurrentUser.Username = _user.Username;
             CurrentUser.Code = _user.Code;
             CurrentUser.Password = _user.Password;
-            pwbPassword.Password = App.DefaultUserPassword;
+            pwbPassword.Password = IsEdit ? string.Empty : App.DefaultUserPassword;
             CurrentUser.FirstName = _user.FirstName;
             CurrentUser.LastName = _user.LastName;
             CurrentUser.Phone = _user.Phone;
@@ -60,6 +66,21 @@ namespace TimesheetTracker
             txtOvertimeRate.Text = CurrentUser.OvertimeRate.ToString();
             CurrentUser.UseDefaultWorkingTime = _user.UseDefaultWorkingTime;
             CurrentUser.IsActive = _user.IsActive;
+            if (IsEdit)
+            {
+                CurrentUser.Birthday = _user.Birthday;
+                cldUCBirthday.SelectedDateTime = App.ConvertFromUnitTimestamp(_user.Birthday);
+                cldUCBirthday.tblSelectedDate.Text = cldUCBirthday.SelectedDateTime.ToString("MM/dd/yyyy");
+                CurrentUser.GenderID = _user.GenderID;
+                CurrentUser.GenderName = _user.GenderName;
+                genderUC.btnPicker.Content = _user.GenderName;
+                CurrentUser.PositionID = _user.PositionID;
+                CurrentUser.PositionName = _user.PositionName;
+                positionsUC.btnPicker.Content = _user.PositionName;
+                CurrentUser.PayeeTypeID = _user.PayeeTypeID;
+                CurrentUser.PayeeTypeName = _user.PayeeTypeName;
+                payeeTypeUC.btnPicker.Content = _user.PayeeTypeName;
+            }
 
             tblNotifications.Text = string.Empty;
 
@@ -82,7 +103,10 @@ namespace TimesheetTracker
             var checkInput = await this.CheckInput();
             if (!checkInput) return;
 
-            user.Insert(CurrentUser, App.ConnectDB);
+            if (IsEdit)
+                user.Update(CurrentUser, App.ConnectDB);
+            else
+                user.Insert(CurrentUser, App.ConnectDB);
 
             if(IsAvatarChanged)
             {
@@ -116,7 +140,7 @@ namespace TimesheetTracker
             }
             else if(!string.IsNullOrEmpty(txtCode.Text.Trim()))
             {
-                var dtData = user.GetData(string.Format("where u.[Code] like '{0}'", txtCode.Text.Trim().Replace("'", "''")), App.ConnectDB);
+                var dtData = user.GetData(string.Format("where u.[Code] like '{0}' and u.[UserID] <> {1}", txtCode.Text.Trim().Replace("'", "''"), CurrentUser.UserID), App.ConnectDB);
                 if(dtData != null && dtData.Rows.Count > 0)
                 {
                     tblNotifications.Text = this.FindResource("barcode_entered_exist").ToString();
@@ -133,7 +157,7 @@ namespace TimesheetTracker
             }
             else
             {
-                var dtData = user.GetData(string.Format("where u.[Username] like '{0}'", txtUsername.Text.Trim().Replace("'", "''")), App.ConnectDB);
+                var dtData = user.GetData(string.Format("where u.[Username] like '{0}' and u.[UserID] <> {1}", txtUsername.Text.Trim().Replace("'", "''"), CurrentUser.UserID), App.ConnectDB);
                 if(this.CurrentUser.Username.Trim().ToLower() == "admin" || (dtData != null && dtData.Rows.Count > 0))
                 {
                     tblNotifications.Text = this.FindResource("username_entered_exist").ToString();
@@ -142,13 +166,14 @@ namespace TimesheetTracker
                 }
             }                
 
-            if(string.IsNullOrEmpty(pwbPassword.Password.Trim()))
+            if(!IsEdit && string.IsNullOrEmpty(pwbPassword.Password.Trim()))
             {
                 tblNotifications.Text = this.FindResource("enter_password").ToString();
                 pwbPassword.Focus();
                 return false;
             }
-            CurrentUser.Password = App.MD5Hash(pwbPassword.Password.Trim());
+            // An edit's empty box gives an empty password, which User.Update takes as keep the stored one.
+            CurrentUser.Password = string.IsNullOrEmpty(pwbPassword.Password.Trim()) ? string.Empty : App.MD5Hash(pwbPassword.Password.Trim());
 
             var hrsRate = 0.0;
             if(string.IsNullOrEmpty(txtHrsRate.Text.Trim()) || !double.TryParse(txtHrsRate.Text.Trim(), out hrsRate) || hrsRate <= 0)

@@ -18,8 +18,14 @@ namespace TimesheetTracker
         public int PositionID { get { return PickedID; } set { PickedID = value; } }
         public string PositionName { get { return PickedName; } set { PickedName = value; } }
 
-        public PositionsUC() : base(TapEvent, "position")
+        public PositionsUC() : base(TapEvent, "position") { }
+
+        /// <summary>
+        /// Fills the list afresh from the database; the employee form does so each time it opens.
+        /// </summary>
+        public void LoadPositions()
         {
+            btnPicker.ContextMenu.Items.Clear();
             AddItems(new TST_ConnectDB.Position().GetDatas(App.ConnectDB));
         }
     }

@@ -102,10 +102,31 @@ namespace TST_ConnectDB
                 [Birthday], [GenderID], [PositionID], [Phone], [Email], [Address], [City], [State], [Zipcode], [PayeeTypeID],
                 [HrsRate], [OvertimeRate], [IsActive], [UseDefaultWorkingTime])
                 values (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10, @p11, @p12, @p13, @p14, @p15, @p16, @p17, @p18, @p19)",
-                _user.UserID, _user.Username, _user.Password, _user.Code, _user.FirstName, _user.LastName,
+                Values(_user));
+        }
+
+        /// <summary>
+        /// Writes the employee form's columns to the row of its UserID; an empty password keeps the stored one.
+        /// </summary>
+        public int Update(RalreLor.User _user, ConnectDB _connectDB)
+        {
+            return _connectDB.ExecuteNonQuery(@"update [User] set [Username] = @p1, [Password] = coalesce(nullif(@p2, ''), [Password]),
+                [Code] = @p3, [FirstName] = @p4, [LastName] = @p5, [Birthday] = @p6, [GenderID] = @p7, [PositionID] = @p8,
+                [Phone] = @p9, [Email] = @p10, [Address] = @p11, [City] = @p12, [State] = @p13, [Zipcode] = @p14,
+                [PayeeTypeID] = @p15, [HrsRate] = @p16, [OvertimeRate] = @p17, [IsActive] = @p18, [UseDefaultWorkingTime] = @p19
+                where [UserID] = @p0",
+                Values(_user));
+        }
+
+        /// <summary>
+        /// The employee's columns as Insert and Update number them, @p0 to @p19.
+        /// </summary>
+        private static object[] Values(RalreLor.User _user)
+        {
+            return new object[] { _user.UserID, _user.Username, _user.Password, _user.Code, _user.FirstName, _user.LastName,
                 _user.Birthday, _user.GenderID, _user.PositionID, _user.Phone, _user.Email, _user.Address,
                 _user.City, _user.State, _user.Zipcode, _user.PayeeTypeID, _user.HrsRate, _user.OvertimeRate,
-                _user.IsActive, _user.UseDefaultWorkingTime);
+                _user.IsActive, _user.UseDefaultWorkingTime };
         }
 
         /// <summary>
