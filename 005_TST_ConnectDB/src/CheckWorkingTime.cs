@@ -33,7 +33,7 @@ namespace TST_ConnectDB
             return _connectDB.GetDataTable(@"select cwt.* from [CheckWorkingTime] cwt join [Clock] c on c.[CheckID] = cwt.[CheckID]
                 where c.[UserID] = @p0 and cwt.[WorkingShift] = @p1 and c.[CheckInDate] >= @p2 and c.[CheckInDate] < @p3
                 order by c.[CheckInDate] desc, cwt.[CheckWorkingTimeID] desc",
-                _userID, _workingShift, dayStart, dayStart + 86400);
+                _userID, _workingShift, dayStart, new DateTimeOffset(_day.Date.AddDays(1)).ToUnixTimeSeconds());
         }
 
         public DataTable GetDatas(string _condition, ConnectDB _connectDB)
