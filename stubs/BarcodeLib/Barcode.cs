@@ -62,6 +62,7 @@ namespace BarcodeLib
                 moduleWidth = moduleHeight = Math.Min(moduleWidth, moduleHeight);
             int codeWidth = matrix.Width * moduleWidth;
             int codeHeight = matrix.Height * moduleHeight;
+            barsHeight = Math.Max(barsHeight, codeHeight);
             int imageWidth = Math.Max(_width, codeWidth);
             int imageHeight = Math.Max(_height, codeHeight + labelSize.Height);
 
