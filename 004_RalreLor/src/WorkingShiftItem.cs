@@ -14,14 +14,7 @@ namespace RalreLor
         public string Title
         {
             get { return _Title; }
-            set
-            {
-                if (_Title != value)
-                {
-                    _Title = value;
-                    OnPropertyChanged("Title");
-                }
-            }
+            set { SetValue(ref _Title, value); }
         }
 
         private double _OpenTime = -1;
