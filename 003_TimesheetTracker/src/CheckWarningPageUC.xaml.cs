@@ -120,7 +120,7 @@ namespace TimesheetTracker
                                     Username = row["Username"].ToString(),
                                     FirstName = row["FirstName"].ToString(),
                                     LastName = row["LastName"].ToString(),
-                                    Warning = this.Dispatcher.Invoke(() => FindResource(row["Warning"].ToString()).ToString())
+                                    Warning = Application.Current.FindResource(row["Warning"].ToString()).ToString()
                                 };
 
                                 bool isCheckin = row["Warning"].ToString().CompareTo("come_in_late") == 0 || row["Warning"].ToString().CompareTo("come_back") == 0 ? true : false;
@@ -148,7 +148,7 @@ namespace TimesheetTracker
                                 warning.WorkingShift = string.Format("{0} : {1}", App.TimestampToTime(row["OpenTime"].ToString()), App.TimestampToTime(row["CloseTime"].ToString()));
 
 
-                                warning.ActionTime = string.Format("{0}: ", this.Dispatcher.Invoke(() => isCheckin ? FindResource("check_in_time").ToString() : FindResource("check_out_time").ToString()));
+                                warning.ActionTime = string.Format("{0}: ", isCheckin ? Application.Current.FindResource("check_in_time").ToString() : Application.Current.FindResource("check_out_time").ToString());
                                 
 
                                 warning.ActionTimeValue = App.TimestampToTime(currentTime.ToString());

@@ -119,11 +119,8 @@ namespace TimesheetTracker
 
                                 if (clock.CheckOutDate <= 0)
                                 {
-                                    this.Dispatcher.Invoke(new Action(() =>
-                                    {
-                                        clock.CheckOutSolidColorBrush = System.Windows.Application.Current.FindResource("redF94F4F") as SolidColorBrush;
-                                        clock.WorkingShift = FindResource("none").ToString();
-                                    }));
+                                    clock.CheckOutSolidColorBrush = System.Windows.Application.Current.FindResource("redF94F4F") as SolidColorBrush;
+                                    clock.WorkingShift = System.Windows.Application.Current.FindResource("none").ToString();
                                 }
                                 else
                                 {
