@@ -43,8 +43,15 @@ namespace TimesheetTracker
         public async void SetData(RalreLor.User _user)
         {
             IsEdit = _user.UserID != 0;
-            var userId = this.user.GetMaxUserID("", App.ConnectDB);
-            CurrentUser.UserID = IsEdit ? _user.UserID : (userId != -1 ? userId + 1 : 1);
+            if (IsEdit)
+            {
+                CurrentUser.UserID = _user.UserID;
+            }
+            else
+            {
+                var userId = this.user.GetMaxUserID("", App.ConnectDB);
+                CurrentUser.UserID = (userId != -1 ? userId + 1 : 1);
+            }
             CurrentUser.AvatarUserID = IsEdit ? _user.UserID : 0;
             positionsUC.LoadPositions();
 
