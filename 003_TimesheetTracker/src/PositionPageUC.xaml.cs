@@ -57,7 +57,6 @@ namespace TimesheetTracker
                     ConfirmDeletePopup = new ConfirmPopupUC();
                     ConfirmDeletePopup.tblContent.SetResourceReference(TextBlock.TextProperty, "are_you_sure_you_want_to_delete_this_item");
                     ConfirmDeletePopup.confirmPopupDelegate += ConfirmDeleteDelegate;
-                    Grid.SetRowSpan(ConfirmDeletePopup, 3);
                     grdPositionPage.Children.Add(ConfirmDeletePopup);
                 }
                 ConfirmDeletePopup.grdConfirm.Visibility = Visibility.Visible;
