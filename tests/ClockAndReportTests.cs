@@ -10,14 +10,6 @@ namespace Tests
     {
         private readonly Clock clock = new Clock();
 
-        // January 2024: the 1st is a Monday.
-        private readonly double periodStart = Timestamp(1, 0), periodEnd = Timestamp(7, 23);
-
-        private string FilterClocks()
-        {
-            return string.Format("where [Duration] > 0 and ([CheckInDate] >= {1} and [CheckInDate] <= {2}) and ([CheckOutDate] >= {3} and [CheckOutDate] <= {4})", 0, periodStart, periodEnd, periodStart, periodEnd);
-        }
-
         /// <summary>
         /// What ClockOutUC writes for a clock-out: the rate, the duration, then each working shift the
         /// clock overlaps with its late/early warnings, relabelled come_back/come_away when the
@@ -56,15 +48,6 @@ namespace Tests
             }
         }
 
-        private void SetDefaultMondayShift(double _openTime, double _closeTime)
-        {
-            var monday = new RalreLor.WorkingTime { WeekDay = "Monday", UserID = -1, IsWorking = true };
-            monday.WorkingShiftItem1.WorkingShift = 1;
-            monday.WorkingShiftItem1.OpenTime = _openTime;
-            monday.WorkingShiftItem1.CloseTime = _closeTime;
-            new WorkingTime().UpdateWorkingShift(monday, monday.WorkingShiftItem1, Conn);
-        }
-
         private DataTable Warnings(string _keyword)
         {
             return new CheckWarning().GetDatas(string.Format(@"where (u.[Username] like '%{0}%' or u.[Code] like '%{1}%' or u.[FirstName] like '%{2}%' or u.[LastName] like '%{3}%') and ((c.[CheckInDate] >= {4} and c.[CheckInDate] <= {5}) or (c.[CheckOutDate] >= {6} and c.[CheckOutDate] <= {7}))", _keyword, _keyword, _keyword, _keyword, periodStart, periodEnd, periodStart, periodEnd), Conn);
@@ -89,9 +72,7 @@ namespace Tests
             Assert.False(bool.Parse(clockRow["IsOvertime"].ToString()));
 
             new PayPeriods().Update(new RalreLor.PayPeriods { UserID = 1, AdjustedHour = 3600, AdjustedRate = 20, DateExpired = Timestamp(5, 0) }, Conn);
-            string filterSearch = string.Format("where (u.UserID like '%{0}%' or u.[Code] like '%{1}%' or u.[Username] like '%{2}%' or u.[FirstName] like '%{3}%' or u.[LastName] like '%{4}%') ", "", "", "", "", "");
-            string filterPayPeriods = string.Format("where pp.[DateExpired] >= {0} and pp.[DateExpired] <= {1}", periodStart, periodEnd);
-            DataTable report = new Report().GetDatas(filterSearch, FilterClocks(), filterPayPeriods, Conn);
+            DataTable report = Report("");
             Assert.Equal(2, report.Rows.Count);
             DataRow annaRow = report.Select("UserID = 1")[0];
             Assert.Equal(9000, int.Parse(annaRow["Duration"].ToString()));
@@ -110,7 +91,7 @@ namespace Tests
         {
             AddUser(1, "anna");
             ClockOutAsTheScreenDoes(ClockIn(1, Timestamp(20, 9)), Timestamp(20, 10));
-            string filterSearch = string.Format("where  u.[PayeeTypeID] = {0} and (u.UserID like '%{1}%' or u.[Code] like '%{2}%' or u.[Username] like '%{3}%' or u.[FirstName] like '%{4}%' or u.[LastName] like '%{5}%') ", 1, "", "", "", "", "ann");
+            string filterSearch = string.Format("where  u.[PayeeTypeID] = {0} and (u.UserID like '%{1}%' or u.[Code] like '%{2}%' or u.[Username] like '%{3}%' or u.[FirstName] like '%{4}%' or u.[LastName] like '%{5}%') ", 1, "ann", "ann", "ann", "ann", "ann");
             DataTable report = new Report().GetDatas(filterSearch, FilterClocks(), "where pp.[DateExpired] >= 0 and pp.[DateExpired] <= 1", Conn);
             Assert.Equal(0, int.Parse(report.Rows[0]["Duration"].ToString()));
             Assert.Equal(0f, float.Parse(report.Rows[0]["Salary"].ToString()));

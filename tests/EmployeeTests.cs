@@ -196,6 +196,7 @@ namespace Tests
             Assert.Equal("-1", Shift(-1, "Tuesday", 3)["OpenTime"].ToString());
             Assert.Equal("False", Shift(1, "Friday", 4)["IsWorking"]);
             Assert.Equal("True", Shift(1, "Thursday", 1)["IsWorking"]);
+            Assert.Equal("True", Shift(2, "Friday", 4)["IsWorking"]);
         }
 
         [Fact]
@@ -203,10 +204,7 @@ namespace Tests
         {
             var sunday = new RalreLor.WorkingTime("add") { WeekDay = "Sunday", UserID = -1, IsWorking = false };
             new WorkingTime().UpdateIsWorking(sunday, Conn);
-            var monday = new RalreLor.WorkingTime("add") { WeekDay = "Monday", UserID = -1, IsWorking = true };
-            monday.WorkingShiftItem1.OpenTime = 8 * 3600;
-            monday.WorkingShiftItem1.CloseTime = 12 * 3600;
-            new WorkingTime().UpdateWorkingShift(monday, monday.WorkingShiftItem1, Conn);
+            SetDefaultMondayShift(8 * 3600, 12 * 3600);
 
             AddUser(1, "anna");
             var days = CreateWorkingTimes(1);

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Linq;
 using TST_ConnectDB;
 
 namespace Tests
@@ -12,6 +13,9 @@ namespace Tests
     {
         protected readonly string Folder = Path.Combine(Path.GetTempPath(), "tst-" + Guid.NewGuid().ToString("N"), "Datas");
         protected readonly ConnectDB Conn;
+
+        // January 2024: the 1st is a Monday.
+        protected readonly double periodStart = Timestamp(1, 0), periodEnd = Timestamp(7, 23);
 
         protected TestDatabase()
         {
@@ -33,9 +37,36 @@ namespace Tests
             return new DateTimeOffset(new DateTime(2024, 1, _day, _hour, _minute, 0)).ToUnixTimeSeconds();
         }
 
-        protected static string Columns(System.Data.DataTable _dataTable)
+        protected static string Columns(DataTable _dataTable)
         {
-            return string.Join(",", System.Linq.Enumerable.Select(System.Linq.Enumerable.Cast<System.Data.DataColumn>(_dataTable.Columns), c => c.ColumnName));
+            return string.Join(",", _dataTable.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+        }
+
+        /// <summary>
+        /// ReportPageUC's clock filter: clocks closed inside the period.
+        /// </summary>
+        protected string FilterClocks()
+        {
+            return string.Format("where [Duration] > {0} and ([CheckInDate] >= {1} and [CheckInDate] <= {2}) and ([CheckOutDate] >= {3} and [CheckOutDate] <= {4})", 0, periodStart, periodEnd, periodStart, periodEnd);
+        }
+
+        /// <summary>
+        /// ReportPageUC.GetDatas with no payee type chosen.
+        /// </summary>
+        protected DataTable Report(string _keyword)
+        {
+            string filterSearch = string.Format("where (u.UserID like '%{0}%' or u.[Code] like '%{1}%' or u.[Username] like '%{2}%' or u.[FirstName] like '%{3}%' or u.[LastName] like '%{4}%') ", _keyword, _keyword, _keyword, _keyword, _keyword);
+            string filterPayPeriods = string.Format("where pp.[DateExpired] >= {0} and pp.[DateExpired] <= {1}", periodStart, periodEnd);
+            return new Report().GetDatas(filterSearch, FilterClocks(), filterPayPeriods, Conn);
+        }
+
+        protected void SetDefaultMondayShift(double _openTime, double _closeTime)
+        {
+            var monday = new RalreLor.WorkingTime { WeekDay = "Monday", UserID = -1, IsWorking = true };
+            monday.WorkingShiftItem1.WorkingShift = 1;
+            monday.WorkingShiftItem1.OpenTime = _openTime;
+            monday.WorkingShiftItem1.CloseTime = _closeTime;
+            new WorkingTime().UpdateWorkingShift(monday, monday.WorkingShiftItem1, Conn);
         }
 
         protected RalreLor.User AddUser(int _userID, string _username, string _code = "", double _hrsRate = 10, bool _isActive = true)
