@@ -82,7 +82,7 @@ namespace TimesheetTracker
         #region GetDatas
         private void GetDatas()
         {
-            if (LoadDataThread == null || LoadDataThread.ThreadState != System.Threading.ThreadState.Running)
+            if (LoadDataThread == null || !LoadDataThread.IsAlive)
             {
                 LoadDataThread = new System.Threading.Thread(() =>
                 {

@@ -75,7 +75,7 @@ namespace TimesheetTracker
         #region GET DATAS AND DISPLAY
         private void GetDatas()
         {
-            if (LoadDataThread == null || LoadDataThread.ThreadState != ThreadState.Running)
+            if (LoadDataThread == null || !LoadDataThread.IsAlive)
             {
                 LoadDataThread = new Thread(() =>
                 {

@@ -60,7 +60,7 @@ namespace TimesheetTracker
 
         private void GetDatas()
         {
-            if (LoadDataThread == null || LoadDataThread?.ThreadState != ThreadState.Running)
+            if (LoadDataThread == null || !LoadDataThread.IsAlive)
             {
                 LoadDataThread = new Thread(() =>
                 {

@@ -46,7 +46,7 @@ namespace TimesheetTracker
         System.Threading.Thread DefaultWorkingTimeThread { set; get; }
         public void LoadDefaultWorkingTimes()
         {
-            if (DefaultWorkingTimeThread == null || DefaultWorkingTimeThread.ThreadState != System.Threading.ThreadState.Running)
+            if (DefaultWorkingTimeThread == null || !DefaultWorkingTimeThread.IsAlive)
             {
                 DefaultWorkingTimeThread = new System.Threading.Thread(() =>
                 {
@@ -101,7 +101,7 @@ namespace TimesheetTracker
         System.Threading.Thread WorkingTimeThread { set; get; }
         public void LoadWorkingTimes()
         {
-            if (WorkingTimeThread == null || WorkingTimeThread.ThreadState != System.Threading.ThreadState.Running)
+            if (WorkingTimeThread == null || !WorkingTimeThread.IsAlive)
             {
                 WorkingTimeThread = new System.Threading.Thread(() =>
                 {
@@ -322,7 +322,7 @@ namespace TimesheetTracker
 
         private void GetUsersHasWorkingTime(System.Windows.Controls.WrapPanel _wrapPanel)
         {
-            if (GetUsersHasWorkingTimeThread == null || GetUsersHasWorkingTimeThread.ThreadState != System.Threading.ThreadState.Running)
+            if (GetUsersHasWorkingTimeThread == null || !GetUsersHasWorkingTimeThread.IsAlive)
             {
                 GetUsersHasWorkingTimeThread = new System.Threading.Thread(() =>
                 {
@@ -377,7 +377,7 @@ namespace TimesheetTracker
         private System.Threading.Thread CopytWorkingTimeThread { set; get; }
         private async void CopyWorkingTime(int _userID)
         {
-            if (CopytWorkingTimeThread == null || CopytWorkingTimeThread.ThreadState != System.Threading.ThreadState.Running)
+            if (CopytWorkingTimeThread == null || !CopytWorkingTimeThread.IsAlive)
             {
                 CopytWorkingTimeThread = new System.Threading.Thread(() =>
                 {

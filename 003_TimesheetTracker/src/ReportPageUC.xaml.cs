@@ -109,7 +109,7 @@ namespace TimesheetTracker
 
         private void GetDatas()
         {
-            if (LoadDataThread == null || LoadDataThread.ThreadState != System.Threading.ThreadState.Running)
+            if (LoadDataThread == null || !LoadDataThread.IsAlive)
             {
                 LoadDataThread = new Thread(delegate ()
                 {
