@@ -162,8 +162,9 @@ namespace TimesheetTracker
                             }
                         }
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        this.Dispatcher.Invoke(new Action(() => MessageBox.Show(ex.Message)));
                     }
 
                     System.Threading.Thread.Sleep(500);

@@ -134,7 +134,7 @@ namespace TimesheetTracker
                             }
                         }
                     }
-                    catch (Exception) { }
+                    catch (Exception ex) { this.Dispatcher.Invoke(new Action(() => MessageBox.Show(ex.Message))); }
                     Thread.Sleep(500);
                     this.Dispatcher.Invoke(new Action(() =>
                     {

@@ -142,8 +142,9 @@ namespace TimesheetTracker
                             this.runTotal.Text = (reportDetails.Count + payPeriodss.Count).ToString();
                         });
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        Dispatcher.Invoke(() => MessageBox.Show(ex.Message));
                     }
                     Thread.Sleep(500);
                     Dispatcher.Invoke(() =>

@@ -177,9 +177,9 @@ namespace TimesheetTracker
                             }
                         }
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
-
+                        this.Dispatcher.Invoke((Action)(() => MessageBox.Show(ex.Message)));
                     }
 
                     Thread.Sleep(500);
