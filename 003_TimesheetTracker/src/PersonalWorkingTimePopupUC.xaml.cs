@@ -197,7 +197,7 @@ namespace TimesheetTracker
         private async void btnWorkingShift_Click(object sender, RoutedEventArgs e)
         {
             var btnWorkingShift = sender as Button;
-            CurrentWorkingTime = dtgWorkingTime.SelectedItem as RalreLor.WorkingTime;
+            CurrentWorkingTime = DataGridRow.GetRowContainingElement(btnWorkingShift).DataContext as RalreLor.WorkingTime;
             CurrentWorkingShift = btnWorkingShift.DataContext as WorkingShiftItem;
 
             if (EditWorkingTimePopup == null)
@@ -249,7 +249,7 @@ namespace TimesheetTracker
 
         private async void chkIsWorking_Checked(object sender, RoutedEventArgs e)
         {
-            CurrentWorkingTime = dtgWorkingTime.SelectedItem as RalreLor.WorkingTime;
+            CurrentWorkingTime = (sender as CheckBox).DataContext as RalreLor.WorkingTime;
 
             if (CurrentWorkingTime != null && CurrentWorkingTime.IsWorking == false)
             {
@@ -262,7 +262,7 @@ namespace TimesheetTracker
 
         private async void chkIsWorking_Unchecked(object sender, RoutedEventArgs e)
         {
-            CurrentWorkingTime = dtgWorkingTime.SelectedItem as RalreLor.WorkingTime;
+            CurrentWorkingTime = (sender as CheckBox).DataContext as RalreLor.WorkingTime;
 
             if (CurrentWorkingTime != null && CurrentWorkingTime.IsWorking == true)
             {
