@@ -1,6 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Data;
+using System.Net;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -242,17 +243,17 @@ namespace TimesheetTracker
             htmlBuilder.Append("<body>");
             htmlBuilder.Append("<table width='100%'>");
             htmlBuilder.Append("<tr><td><table align='center'>");
-            htmlBuilder.Append($"<tr><td colspan='5' class='title1'>{currentUser.FirstName} {currentUser.LastName}</td></tr>");
+            htmlBuilder.Append($"<tr><td colspan='5' class='title1'>{WebUtility.HtmlEncode(currentUser.FirstName)} {WebUtility.HtmlEncode(currentUser.LastName)}</td></tr>");
             htmlBuilder.Append($"<tr><td> <p class='info1'>{this.FindResource("username").ToString()}</p></td>");
-            htmlBuilder.Append($"<td><p class='info2'>{currentUser.Username}</p></td>");
+            htmlBuilder.Append($"<td><p class='info2'>{WebUtility.HtmlEncode(currentUser.Username)}</p></td>");
             htmlBuilder.Append($"<td width='20px'></td>");
             htmlBuilder.Append($"<td><p class='info1'>{this.FindResource("barcode").ToString()}</p></td>");
             htmlBuilder.Append($"<td><p class='info2'>{new IdToBarcodeConverter().Convert(currentUser.UserID, null, null, null)}</p></td></tr>");
             htmlBuilder.Append($"<tr><td class='info1'>{this.FindResource("gender").ToString()}</p></td>");
-            htmlBuilder.Append($"<td><p class='info2'>{currentUser.GenderName}</p></td>");
+            htmlBuilder.Append($"<td><p class='info2'>{WebUtility.HtmlEncode(currentUser.GenderName)}</p></td>");
             htmlBuilder.Append($"<td width='20px'></td>");
             htmlBuilder.Append($"<td><p class='info1'>{this.FindResource("payee_type").ToString()}</p></td>");
-            htmlBuilder.Append($"<td><p class='info2'>{currentUser.PayeeTypeName}</p></td></tr>");
+            htmlBuilder.Append($"<td><p class='info2'>{WebUtility.HtmlEncode(currentUser.PayeeTypeName)}</p></td></tr>");
             htmlBuilder.Append("</table>");
 
             htmlBuilder.Append($"<table class='table1'>");

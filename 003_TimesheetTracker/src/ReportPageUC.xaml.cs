@@ -1,6 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Data;
+using System.Net;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
@@ -431,13 +432,13 @@ namespace TimesheetTracker
             foreach (RalreLor.Report _report in reports)
             {
                 htmlBuilder.Append("<tr>");
-                htmlBuilder.Append(string.Format("<td>{0}</td>", _report.Username));
+                htmlBuilder.Append(string.Format("<td>{0}</td>", WebUtility.HtmlEncode(_report.Username)));
 
                 htmlBuilder.Append(string.Format("<td>{0}</td>", _idToBarcodeConverter.Convert(_report.UserID, null, null, null)));
 
-                htmlBuilder.Append(string.Format("<td>{0} {1}</td>", _report.FirstName, _report.LastName));
+                htmlBuilder.Append(string.Format("<td>{0} {1}</td>", WebUtility.HtmlEncode(_report.FirstName), WebUtility.HtmlEncode(_report.LastName)));
 
-                htmlBuilder.Append(string.Format("<td class='td1'>{0}</td>", _report.PayeeTypeName));
+                htmlBuilder.Append(string.Format("<td class='td1'>{0}</td>", WebUtility.HtmlEncode(_report.PayeeTypeName)));
 
                 htmlBuilder.Append(string.Format("<td class='td2'>{0}</td>", durationToTimeConverter.Convert(_report.Duration, null, null, null)));
 
@@ -494,9 +495,9 @@ namespace TimesheetTracker
 
             htmlBuilder.Append("<tr><td><table align='center'>");
 
-            htmlBuilder.Append(string.Format("<tr><td colspan='5' class='title1'>{0} {1}</td></tr>", CurrentReport.FirstName, CurrentReport.LastName));
+            htmlBuilder.Append(string.Format("<tr><td colspan='5' class='title1'>{0} {1}</td></tr>", WebUtility.HtmlEncode(CurrentReport.FirstName), WebUtility.HtmlEncode(CurrentReport.LastName)));
             htmlBuilder.Append(string.Format("<tr><td> <p class='info1'>{0}</p></td>", FindResource("username").ToString()));
-            htmlBuilder.Append(string.Format("<td><p class='info2'>{0}</p></td>", CurrentReport.Username));
+            htmlBuilder.Append(string.Format("<td><p class='info2'>{0}</p></td>", WebUtility.HtmlEncode(CurrentReport.Username)));
 
             htmlBuilder.Append(string.Format("<td width='20px'></td>"));
 
@@ -504,12 +505,12 @@ namespace TimesheetTracker
             htmlBuilder.Append(string.Format("<td><p class='info2'>{0}</p></td></tr>", new IdToBarcodeConverter().Convert(CurrentReport.UserID, null, null, null)));
 
             htmlBuilder.Append(string.Format("<tr><td class='info1'>{0}</p></td>", FindResource("gender").ToString()));
-            htmlBuilder.Append(string.Format("<td><p class='info2'>{0}</p></td>", CurrentReport.GenderName));
+            htmlBuilder.Append(string.Format("<td><p class='info2'>{0}</p></td>", WebUtility.HtmlEncode(CurrentReport.GenderName)));
 
             htmlBuilder.Append(string.Format("<td width='20px'></td>"));
 
             htmlBuilder.Append(string.Format("<td><p class='info1'>{0}</p></td>", FindResource("payee_type").ToString()));
-            htmlBuilder.Append(string.Format("<td><p class='info2'>{0}</p></td></tr>", CurrentReport.PayeeTypeName));
+            htmlBuilder.Append(string.Format("<td><p class='info2'>{0}</p></td></tr>", WebUtility.HtmlEncode(CurrentReport.PayeeTypeName)));
 
             htmlBuilder.Append("</table>");
 
