@@ -75,7 +75,7 @@ namespace TimesheetTracker
                 ClockOutPopup.clockOutPopupDelegate += ClockOutPopupDelegate;
                 grdReportPage.Children.Add(ClockOutPopup);
             }
-            RalreLor.Report report = dtgReport.SelectedItem as RalreLor.Report;
+            RalreLor.Report report = (sender as Button).DataContext as RalreLor.Report;
 
             ClockOutPopup.SetCurrentUserInfo(report);
             ClockOutPopup.GetDatas(report.UserID, StartTimestamp, EndTimestamp);
