@@ -103,9 +103,9 @@ namespace TimesheetTracker.Backups
 
         private void LoadData()
         {
-            // A worker starts only when none exists or the last one is neither unstarted nor
-            // waiting; otherwise the call does nothing.
-            if (loadDataThread == null || (loadDataThread.ThreadState != ThreadState.Unstarted && loadDataThread.ThreadState != ThreadState.WaitSleepJoin))
+            // A worker starts only when none exists or the last one has ended; otherwise the call
+            // does nothing.
+            if (loadDataThread == null || !loadDataThread.IsAlive)
             {
                 loadDataThread = new Thread(() =>
                 {
@@ -142,8 +142,22 @@ namespace TimesheetTracker.Backups
                         // The folder is looked up in three steps over the same listing: the saved
                         // ClientFolderID, then a folder titled
                         // Static.timesheet_tracker_backup_folder, then a newly created folder.
+                        // Trashed items are left out of the listing, and Drive returns it a page at a
+                        // time, so each further page is added to Flist.Items.
                         isFolderExist = false;
-                        Google.Apis.Drive.v2.Data.FileList Flist = driveService.Files.List().Execute();
+                        FilesResource.ListRequest listRequest = driveService.Files.List();
+                        listRequest.Q = "trashed = false";
+                        Google.Apis.Drive.v2.Data.FileList Flist = listRequest.Execute();
+                        Google.Apis.Drive.v2.Data.FileList page = Flist;
+                        while (!String.IsNullOrEmpty(page.NextPageToken))
+                        {
+                            listRequest.PageToken = page.NextPageToken;
+                            page = listRequest.Execute();
+                            foreach (Google.Apis.Drive.v2.Data.File item in page.Items)
+                            {
+                                Flist.Items.Add(item);
+                            }
+                        }
                         if (!String.IsNullOrWhiteSpace(Properties.Settings.Default.ClientFolderID))
                         {
                             foreach (Google.Apis.Drive.v2.Data.File file in Flist.Items)
