@@ -47,13 +47,13 @@ namespace TimesheetTracker.Backups
         {
             if (!isRestored)
             {
-                // A new worker is created when there is none or when the last one is not blocked
-                // in a wait, sleep or join.
-                if (restoreThread == null || restoreThread != null && (restoreThread.ThreadState != ThreadState.WaitSleepJoin && restoreThread.ThreadState != ThreadState.WaitSleepJoin))
+                // A new worker is created when there is none or when the last one has ended.
+                if (restoreThread == null || !restoreThread.IsAlive)
                 {
                     restoreThread = new Thread(() =>
                     {
-                        canClose = true;
+                        canClose = false;
+                        bool isCopied = false;
                         try
                         {
                             // Invoke runs the change on the UI thread and blocks the worker until
@@ -75,6 +75,7 @@ namespace TimesheetTracker.Backups
                             // The copy taken here, with overwrite on, is what the undo path copies
                             // back.
                             File.Copy(TimesheetTracker.Class.Static.loc_database, TimesheetTracker.Class.Static.loc_database_temp, true);
+                            isCopied = true;
 
                             // Result blocks the worker until authorization finishes; the true flag
                             // on FileDataStore makes the store path absolute rather than relative
@@ -101,6 +102,9 @@ namespace TimesheetTracker.Backups
                             using (FileStream fileStream = new FileStream(TimesheetTracker.Class.Static.loc_database, FileMode.Create, FileAccess.ReadWrite))
                             {
                                 var progress = new MediaDownloader(driveService).Download(downloadUrl, fileStream);
+                                // A failed download is reported in the result, not thrown, so it is
+                                // thrown here for the catch below.
+                                if (progress.Status == DownloadStatus.Failed) { throw progress.Exception; }
                                 // Only a non-null progress result switches the window into
                                 // restart-or-undo mode.
                                 if (progress != null)
@@ -121,8 +125,15 @@ namespace TimesheetTracker.Backups
                         }
                         catch (Exception ex)
                         {
-                            // On failure the confirm text shows the message, both buttons are
-                            // re-enabled and closing is allowed.
+                            // Once the temporary copy was taken, a failure puts it back over the
+                            // truncated file and reopens the connection, as undo does. The confirm
+                            // text then shows the message, both buttons are re-enabled and closing
+                            // is allowed.
+                            if (isCopied)
+                            {
+                                File.Copy(TimesheetTracker.Class.Static.loc_database_temp, TimesheetTracker.Class.Static.loc_database, true);
+                                TC_Dal.ConnectionDB.OpenConnect();
+                            }
                             this.Dispatcher.Invoke(new Action(() => 
                             {
                                 this.tblConfirm.Text = this.FindResource("error").ToString() + ": " + ex.Message;
@@ -151,7 +162,7 @@ namespace TimesheetTracker.Backups
         {
             if (!isRestored)
             {
-                if (restoreThread == null || (restoreThread != null && (restoreThread.ThreadState == ThreadState.WaitSleepJoin || restoreThread.ThreadState == ThreadState.Unstarted)))
+                if (restoreThread == null || !restoreThread.IsAlive)
                 {
                     canClose = true;
                 }
@@ -172,9 +183,9 @@ namespace TimesheetTracker.Backups
 
         private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            // Closing is allowed when no worker exists or it is unstarted or blocked; otherwise
-            // canClose decides, and a false value cancels the close.
-            if (restoreThread == null || (restoreThread != null && (restoreThread.ThreadState == ThreadState.WaitSleepJoin || restoreThread.ThreadState == ThreadState.Unstarted)))
+            // Closing is allowed when no worker exists or it has ended; otherwise canClose decides,
+            // and a false value cancels the close.
+            if (restoreThread == null || !restoreThread.IsAlive)
             {
                 canClose = true;
             }
