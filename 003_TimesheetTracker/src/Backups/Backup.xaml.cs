@@ -132,11 +132,13 @@ namespace TimesheetTracker.Backups {
                                 Parents = new List<ParentReference>() { new ParentReference() { Id = Settings.Default.ClientFolderID } }
                             };
 
-                            // Upload() runs synchronously on this worker. Success is judged
-                            // afterwards from ResponseBody.
+                            // Upload() runs synchronously on this worker. A failed upload is
+                            // reported in its result, not thrown, so it is thrown here for the
+                            // catch below; success is judged afterwards from ResponseBody.
                             FilesResource.InsertMediaUpload insertr = service.Files.Insert(body, fsSource, "application/octet-stream");
-                            insertr.Upload();
+                            IUploadProgress progress = insertr.Upload();
                             fsSource.Dispose();
+                            if (progress.Status == UploadStatus.Failed) { throw progress.Exception; }
 
                             // ResponseBody is set when the server returned the created file's
                             // metadata. Only then is the success message shown, canClose raised
@@ -146,9 +148,11 @@ namespace TimesheetTracker.Backups {
                                     stpWaiting.Visibility = Visibility.Hidden;
                                     tblConfirm.Visibility = Visibility.Visible;
                                     tblConfirm.Text = this.FindResource("backup_success").ToString();
+                                });
 
-                                    Thread.Sleep(500);
+                                Thread.Sleep(500);
 
+                                this.Dispatcher.Invoke(() => {
                                     canClose = true;
                                     this.Close();
                                 });
@@ -180,11 +184,11 @@ namespace TimesheetTracker.Backups {
         }
 
         /// <summary>
-        /// canClose is raised when there is no worker or the worker is Running or WaitSleepJoin;
-        /// Close then runs Window_Closing, which repeats the same check.
+        /// canClose is raised when there is no worker or the worker has ended; Close then runs
+        /// Window_Closing, which repeats the same check.
         /// </summary>
         private void btnClose_Click(object sender, RoutedEventArgs e) {
-            if (backupThread == null || (backupThread != null && (backupThread.ThreadState == ThreadState.WaitSleepJoin || backupThread.ThreadState == ThreadState.Running))) {
+            if (backupThread == null || !backupThread.IsAlive) {
                 canClose = true;
             }
             this.Close();
@@ -192,10 +196,10 @@ namespace TimesheetTracker.Backups {
 
         /// <summary>
         /// Closing is cancelled only when canClose is still false after this check, which requires
-        /// a worker in a state other than Running or WaitSleepJoin.
+        /// a worker that is still alive.
         /// </summary>
         private void Window_Closing(object sender, CancelEventArgs e) {
-            if (backupThread == null || (backupThread != null && (backupThread.ThreadState == ThreadState.WaitSleepJoin || backupThread.ThreadState == ThreadState.Running))) {
+            if (backupThread == null || !backupThread.IsAlive) {
                 canClose = true;
             }
 
