@@ -4,7 +4,7 @@
  * the stored OAuth token and sends the delete request. That thread sends every UI change back
  * through the Dispatcher. On success the window shows the success text, closes itself and asks
  * Static.homeBackup to reload its list; on failure it shows the error and enables both buttons
- * again for a retry. In Window_Closing, canClose and the worker's ThreadState together decide
+ * again for a retry. In Window_Closing, canClose and whether the worker is alive together decide
  * whether a close request is cancelled.
  */
 using Google.Apis.Auth.OAuth2;
@@ -25,8 +25,8 @@ namespace TimesheetTracker.Backups
     {
 
         /// <summary>
-        /// Worker for the current delete attempt; all three handlers read its ThreadState to decide
-        /// whether to start work or let the window close.
+        /// Worker for the current delete attempt; all three handlers check whether it is alive to
+        /// decide whether to start work or let the window close.
         /// </summary>
         Thread deleteThread;
         /// <summary>
@@ -46,15 +46,14 @@ namespace TimesheetTracker.Backups
 
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
-            // A new worker is created only when there is none yet or the previous one is not
-            // blocked in a wait, such as its Sleep or a Dispatcher.Invoke call.
-            if (deleteThread == null || (deleteThread.ThreadState != ThreadState.WaitSleepJoin && deleteThread.ThreadState != ThreadState.WaitSleepJoin))
+            // A new worker is created only when there is none yet or the previous one has ended.
+            if (deleteThread == null || !deleteThread.IsAlive)
             {
                 deleteThread = new Thread(() =>
                 {
                     try
                     {
-                        canClose = true;
+                        canClose = false;
                         ////Hiển thị thông báo đang tải
                         this.Dispatcher.Invoke((Action)(() =>
                         {
@@ -92,9 +91,12 @@ namespace TimesheetTracker.Backups
                                 stpWaiting.Visibility = Visibility.Hidden;
                                 tblConfirm.Visibility = Visibility.Visible;
                                 tblConfirm.Text = this.FindResource("delete_success").ToString();
-                                // This lambda runs on the UI thread through Dispatcher.Invoke, so
-                                // the sleep holds that thread for 500 ms before the window closes.
-                                Thread.Sleep(500);
+                            }));
+                            // The sleep runs on this worker, so the success text shows for 500 ms
+                            // before the window closes.
+                            Thread.Sleep(500);
+                            this.Dispatcher.Invoke((Action)(() =>
+                            {
                                 canClose = true;
                                 this.Close();
                             }));
@@ -125,9 +127,9 @@ namespace TimesheetTracker.Backups
 
         private void btnClose_Click(object sender, RoutedEventArgs e)
         {
-            // Marks the dialog as closable when no worker exists or the worker is unstarted or
-            // waiting; Window_Closing repeats this test for every other way of closing.
-            if (deleteThread == null || (deleteThread != null && (deleteThread.ThreadState == ThreadState.WaitSleepJoin || deleteThread.ThreadState == ThreadState.Unstarted)))
+            // Marks the dialog as closable when no worker exists or the worker has ended;
+            // Window_Closing repeats this test for every other way of closing.
+            if (deleteThread == null || !deleteThread.IsAlive)
             {
                 canClose = true;
             }
@@ -136,7 +138,7 @@ namespace TimesheetTracker.Backups
 
         private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            if (deleteThread == null || (deleteThread != null && (deleteThread.ThreadState == ThreadState.WaitSleepJoin || deleteThread.ThreadState == ThreadState.Unstarted)))
+            if (deleteThread == null || !deleteThread.IsAlive)
             {
                 canClose = true;
             }
