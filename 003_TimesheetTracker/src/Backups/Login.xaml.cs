@@ -78,19 +78,19 @@ namespace TimesheetTracker.Backups
                     string code = this.webBrowser.DocumentTitle.Replace("Success code=", "");
 
                     var index = html.IndexOf("id=gbi4m1>");
-                    var startIndex = html.IndexOf("<", index);
+                    var startIndex = index == -1 ? -1 : html.IndexOf("<", index);
                     // The length is the gap between the marker's start and the next '<', minus the
                     // marker's 10 characters: a marker at 100 and a '<' at 120 give the 10
-                    // characters from 110. If the marker is absent, index is -1 and IndexOf
-                    // throws, which lands in the catch below.
-                    var account = html.Substring(index + "id=gbi4m1>".Length, startIndex - index - 10);
+                    // characters from 110. If the marker or the '<' after it is absent, the account
+                    // is left empty.
+                    var account = startIndex == -1 ? "" : html.Substring(index + "id=gbi4m1>".Length, startIndex - index - 10);
                     // Without an '@' the first marker did not yield an address, so a second marker
                     // of 12 characters is tried the same way.
                     if (account.IndexOf("@") == -1)
                     {
                         index = html.IndexOf("class=gbps2>");
-                        startIndex = html.IndexOf("<", index);
-                        account = html.Substring(index + "class=gbps2>".Length, startIndex - index - 12);
+                        startIndex = index == -1 ? -1 : html.IndexOf("<", index);
+                        account = startIndex == -1 ? "" : html.Substring(index + "class=gbps2>".Length, startIndex - index - 12);
                     }
                     Settings.Default.StoreAccount = account;
                     Settings.Default.Save();
