@@ -82,8 +82,8 @@ namespace TimesheetTracker.Report
         public Home()
         {
             InitializeComponent();
-            GetPayeeTypeData();
             startDay = new DateTime(endDay.Year, endDay.Month, 1);
+            GetPayeeTypeData();
 
             dpStart.Text = startDay.ToString();
             dpEnd.Text = endDay.ToString();
