@@ -114,7 +114,8 @@ namespace TimesheetTracker.Report
         /// <summary>
         /// condition is a DataTable.Select filter. `&amp;&amp;` binds tighter than `||`, so a
         /// worker starts when there is none, or when the last one is neither running nor blocked.
-        /// Otherwise the call is dropped, not queued.
+        /// Otherwise the call waits on its own thread for that worker to end and is then made again,
+        /// so a newer table or search is shown, not dropped.
         /// </summary>
         private void GetCLockData(string condition)
         {
@@ -178,6 +179,15 @@ namespace TimesheetTracker.Report
                     }
                 });
                 getdata_thread.Start();
+            }
+            else
+            {
+                Thread running = getdata_thread;
+                new Thread(() =>
+                {
+                    running.Join();
+                    this.Dispatcher.Invoke(new Action(() => GetCLockData(condition)));
+                }).Start();
             }
         }
 
