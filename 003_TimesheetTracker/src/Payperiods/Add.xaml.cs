@@ -1,6 +1,7 @@
 /*
  * Adds an adjusted pay period (hours, rate, expiry date) for one user. The user table is loaded
- * once; a worker thread fills list_ec_user with an optional filter and selects the first row.
+ * once; a worker thread picks its rows with an optional filter, then puts them in list_ec_user on
+ * the UI thread and selects the first row.
  * Selecting a row stores its UserID and resets the expiry date to now. Add validates the inputs,
  * rejects an existing user/date pair, inserts the row and raises add_delegate so the opener can
  * react. The window stays open after adding.
@@ -64,10 +65,10 @@ namespace TimesheetTracker.Payperiods
                 {
                     try
                     {
-                        list_ec_user.Clear();
+                        List<TC_Entity.EC_User> users = new List<TC_Entity.EC_User>();
                         foreach (DataRow row in tbluser.Select(condition))
                         {
-                            list_ec_user.Add(new TC_Entity.EC_User
+                            users.Add(new TC_Entity.EC_User
                             {
                                 UserID = Convert.ToInt32(row["UserID"].ToString()),
                                 Username = row["Username"].ToString(),
@@ -77,6 +78,8 @@ namespace TimesheetTracker.Payperiods
 
                         this.Dispatcher.Invoke(new Action(() =>
                         {
+                            list_ec_user.Clear();
+                            list_ec_user.AddRange(users);
                             lvUser.Items.Refresh();
                             if (list_ec_user.Count > 0)
                             {

@@ -2,9 +2,10 @@
  * Turns two DataTables set by the caller into the report screen: clock entries with their pay,
  * pay-period adjustments, subtotals for each and a grand total. tblClockDetail and tbPayPeriods
  * must be set before GetCLockData runs. That method builds entity lists on a background thread and
- * sends list refreshes and total text back through the Dispatcher. The lists are bound once in the
- * constructor, so they are cleared and refilled, never replaced. Layout code keeps the total
- * labels under the pay columns, and the export link writes both tables to a CSV file.
+ * hands them, with the total text, to the bound lists through the Dispatcher. The lists are bound
+ * once in the constructor, so they are cleared and refilled on the UI thread, never replaced.
+ * Layout code keeps the total labels under the pay columns, and the export link writes both tables
+ * to a CSV file.
  */
 using System;
 using System.Collections.Generic;
@@ -78,7 +79,7 @@ namespace TimesheetTracker.Report
                 {
                     try
                     {
-                        list_clockdetail.Clear();
+                        List<TC_Entity.EC_Clock> clocks = new List<TC_Entity.EC_Clock>();
                         rdTotalSalary = 0;
                         int i = 0;
                         foreach (DataRow rd in tblClockDetail.Rows)
@@ -120,15 +121,17 @@ namespace TimesheetTracker.Report
                             ec.StrSalary = Class.Static.RoundNumber(ec.Salary);
 
                             rdTotalSalary += ec.Salary;
-                            list_clockdetail.Add(ec);
+                            clocks.Add(ec);
                         }
                         this.Dispatcher.Invoke(new Action(() =>
                         {
+                            list_clockdetail.Clear();
+                            list_clockdetail.AddRange(clocks);
                             lvReportDetail.Items.Refresh();
                             tblRdTotalSalaries.Text = Class.Static.RoundNumber(rdTotalSalary);
                         }));
 
-                        list_payperiod.Clear();
+                        List<TC_Entity.EC_PayPeriod> payperiods = new List<TC_Entity.EC_PayPeriod>();
                         ppTotalSalary = 0;
                         int j = 0;
                         // condition is a DataTable.Select filter expression and applies only to
@@ -146,10 +149,12 @@ namespace TimesheetTracker.Report
                             ec.Salary = (float)Convert.ToDouble(rd["Salary"].ToString());
                             ppTotalSalary += ec.Salary;
                             ec.StrSalary = Class.Static.RoundNumber(ec.Salary);
-                            list_payperiod.Add(ec);
+                            payperiods.Add(ec);
                         }
                         this.Dispatcher.Invoke(new Action(() =>
                         {
+                            list_payperiod.Clear();
+                            list_payperiod.AddRange(payperiods);
                             lvPayPeriods.Items.Refresh();
                             tblPpTotalSalaries.Text = Class.Static.RoundNumber(ppTotalSalary);
                             // The grand total is set only after both loops finish, so it is

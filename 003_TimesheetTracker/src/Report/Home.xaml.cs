@@ -2,10 +2,10 @@
  * Shows clocked minutes and salary per employee for a chosen date range and payee type, with name
  * search and a drill-down to a per-user detail view. The payee-type combo and the date pickers
  * requery the clock business layer into tblClock. A search only re-filters that cached table with
- * a DataTable.Select expression. GetCLockData rebuilds list_clock on a worker thread, then uses
- * the dispatcher to refresh the list view and place the salary total. Double-clicking a row fills
- * the shared detail report with that user's clock rows and pay periods, then switches the main
- * window to it.
+ * a DataTable.Select expression. GetCLockData builds the rows on a worker thread, then uses the
+ * dispatcher to put them in list_clock, refresh the list view and place the salary total.
+ * Double-clicking a row fills the shared detail report with that user's clock rows and pay
+ * periods, then switches the main window to it.
  */
 using System;
 using System.Data;
@@ -126,7 +126,7 @@ namespace TimesheetTracker.Report
                 {
                     try
                     {
-                        list_clock.Clear();
+                        List<TC_Entity.EC_Clock> clocks = new List<TC_Entity.EC_Clock>();
                         totalSalaries = 0;
 
                         int no = 0;
@@ -150,13 +150,15 @@ namespace TimesheetTracker.Report
                             totalSalaries += ec.Salary;
                             ec.StrSalary = Static.RoundNumber(ec.Salary);
 
-                            list_clock.Add(ec);
+                            clocks.Add(ec);
                         }
 
-                        // Controls may only be touched on the UI thread. Invoke runs this there
-                        // and blocks the worker until it finishes.
+                        // Controls and the bound list may only be touched on the UI thread. Invoke
+                        // runs this there and blocks the worker until it finishes.
                         this.Dispatcher.Invoke(new Action(() =>
                         {
+                            list_clock.Clear();
+                            list_clock.AddRange(clocks);
                             lvReport.Items.Refresh();
 
                             // The right margin equals the list width minus the columns' width,
