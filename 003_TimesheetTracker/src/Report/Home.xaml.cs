@@ -395,7 +395,7 @@ namespace TimesheetTracker.Report
         {
             // Writes the cached rows matching the search text to list_report.csv, under the
             // localized list_report title.
-            Static.WriteDataTableToExcel(tblClock, "[Firstname] like '%" + txbSearch.Text.Trim() + "%' or [Lastname] like '%" + txbSearch.Text.Trim() + "%' or [Username] like '%" + txbSearch.Text.Trim() + "%'", false, this.FindResource("list_report").ToString(), @"list_report.csv");           
+            Static.WriteDataTableToExcel(tblClock, "[Firstname] like '%" + EscapeLikeValue(txbSearch.Text.Trim()) + "%' or [Lastname] like '%" + EscapeLikeValue(txbSearch.Text.Trim()) + "%' or [Username] like '%" + EscapeLikeValue(txbSearch.Text.Trim()) + "%'", false, this.FindResource("list_report").ToString(), @"list_report.csv");           
         }
 
         private void hplExportPDF_Click(object sender, RoutedEventArgs e)
