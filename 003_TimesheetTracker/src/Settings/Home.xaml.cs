@@ -89,7 +89,8 @@ namespace TimesheetTracker.Settings
                 if (notification.DialogResult == false)
                 {
                     Class.Static.isLoggedIn = false;
-                    Class.Static.mainHome.ucLogOut.Visibility = Visibility.Collapsed;
+                    if (Class.Static.mainHome != null)
+                        Class.Static.mainHome.ucLogOut.Visibility = Visibility.Collapsed;
                 }
             }
             if (Class.Static.mainHome == null)

@@ -77,7 +77,10 @@ namespace TimesheetTracker.Settings
         private void grdBack_MouseDown(object sender, MouseButtonEventArgs e)
         {
             Static.isLoggedIn = false;
-            Static.mainHome.ucLogOut.Visibility = Visibility.Hidden;
+            if (Static.mainHome != null)
+            {
+                Static.mainHome.ucLogOut.Visibility = Visibility.Hidden;
+            }
             // -1 marks that no user is signed in.
             Static.userID = -1;
             Static.fullName = "";
