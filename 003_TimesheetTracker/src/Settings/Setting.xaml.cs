@@ -202,8 +202,9 @@ namespace TimesheetTracker.Settings
                     bitmapImage.EndInit();
                     imgLogo.Source = bitmapImage;
                     // The same frozen bitmap is also set on the main home page, so the new logo
-                    // shows there without a reload.
-                    Static.mainHome.imgLogo.Source = bitmapImage;
+                    // shows there without a reload; a main home built later reads the file itself.
+                    if (Static.mainHome != null)
+                        Static.mainHome.imgLogo.Source = bitmapImage;
                     fileStream.Close();
                     bitmapImage.Freeze();
                 }
@@ -223,8 +224,9 @@ namespace TimesheetTracker.Settings
                     File.Delete(@"Images\logo.png");
                     imgLogo.Source = new BitmapImage(new Uri("pack://application:,,,/Resources/logo.png", UriKind.Absolute));
                     // Reuses this page's image source, so both views point at the same default
-                    // logo.
-                    Static.mainHome.imgLogo.Source = imgLogo.Source;
+                    // logo; a main home built later finds no file and keeps its default.
+                    if (Static.mainHome != null)
+                        Static.mainHome.imgLogo.Source = imgLogo.Source;
                 }
             }
             catch (Exception ex)
@@ -321,10 +323,10 @@ namespace TimesheetTracker.Settings
                         // Keeps the waiting message up at least half a second after the reply, so
                         // it does not just flicker.
                         Thread.Sleep(500);
-                        // Only a result of exactly 1 counts as newer; for example "1.2" against
-                        // "1.1" gives 1 and shows the download link, while an equal or lower
-                        // version shows the latest-version text.
-                        if (latest_version.CompareTo(Static.current_version) == 1)
+                        // Compared as versions, part by part; for example "1.10" against "1.9" is
+                        // newer and shows the download link, while an equal or lower version, or a
+                        // reply that is not a version, shows the latest-version text.
+                        if (Version.TryParse(latest_version, out Version newer) && newer > new Version(Static.current_version))
                         {
                             Dispatcher.Invoke(() =>
                             {
