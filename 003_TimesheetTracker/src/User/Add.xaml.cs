@@ -72,7 +72,7 @@ namespace TimesheetTracker.User
 
                         foreach (DataRow i in bus_gender.GetData("").Rows)
                         {
-                            list_gender.Add(new EC_Gender { GenderID = Convert.ToInt32(i["GenderID"].ToString()), Gender = FindResource(i["Gender"].ToString()).ToString() });
+                            list_gender.Add(new EC_Gender { GenderID = Convert.ToInt32(i["GenderID"].ToString()), Gender = this.Dispatcher.Invoke(() => FindResource(i["Gender"].ToString()).ToString()) });
                         }
                         this.Dispatcher.Invoke(() => {
                             cboGender.Items.Refresh();
@@ -173,7 +173,12 @@ namespace TimesheetTracker.User
                     txbUsername.Focus();
                     return;
                 }
-                if (bus_user.Insert(ecuser) == 1 && pathImage != "")
+                if (bus_user.Insert(ecuser) != 1)
+                {
+                    tblNotification.Text = FindResource("error").ToString();
+                    return;
+                }
+                if (pathImage != "")
                 {
                     ecuser.UserID = bus_user.GetMaxUserID("");
                     if (ecuser.UserID > 0 && bus_user.UpdateImage(ecuser.UserID, ecuser.UserID + ".png") == 1)
