@@ -274,6 +274,10 @@ namespace TimesheetTracker.User.Login
                                 ShowNotification(this.FindResource("checkin_successfully").ToString());
                                 TimesheetTracker.Class.Static.mainWindow.ContentTransition.ShowContent(TimesheetTracker.Class.Static.mainHome);
                             }
+                            else
+                            {
+                                tblNotification.Text = this.FindResource("checkin_failled").ToString();
+                            }
                         }
                         else
                         {
