@@ -49,7 +49,7 @@ namespace TimesheetTracker.Settings.LoginAccount
             var oManager = new TC_Entity.EC_Manager
             {
                 Username = "admin",
-                Password = Static.MD5Hash(pwbNewPassword.Password)
+                Password = Static.MD5Hash(pwbNewPassword.Password.Trim())
             };
             try
             {
