@@ -2,10 +2,10 @@
  * Shows clocked minutes and salary per employee for a chosen date range and payee type, with name
  * search and a drill-down to a per-user detail view. The payee-type combo and the date pickers
  * requery the clock business layer into tblClock. A search only re-filters that cached table with
- * a DataTable.Select expression. GetCLockData rebuilds list_clock on a worker thread, then uses
- * the dispatcher to refresh the list view and place the salary total. Double-clicking a row fills
- * the shared detail report with that user's clock rows and pay periods, then switches the main
- * window to it.
+ * a DataTable.Select expression. GetCLockData builds the rows on a worker thread, then uses the
+ * dispatcher to put them in list_clock, refresh the list view and place the salary total.
+ * Double-clicking a row fills the shared detail report with that user's clock rows and pay
+ * periods, then switches the main window to it.
  */
 using System;
 using System.Data;
@@ -82,8 +82,8 @@ namespace TimesheetTracker.Report
         public Home()
         {
             InitializeComponent();
-            GetPayeeTypeData();
             startDay = new DateTime(endDay.Year, endDay.Month, 1);
+            GetPayeeTypeData();
 
             dpStart.Text = startDay.ToString();
             dpEnd.Text = endDay.ToString();
@@ -114,7 +114,8 @@ namespace TimesheetTracker.Report
         /// <summary>
         /// condition is a DataTable.Select filter. `&amp;&amp;` binds tighter than `||`, so a
         /// worker starts when there is none, or when the last one is neither running nor blocked.
-        /// Otherwise the call is dropped, not queued.
+        /// Otherwise the call waits on its own thread for that worker to end and is then made again,
+        /// so a newer table or search is shown, not dropped.
         /// </summary>
         private void GetCLockData(string condition)
         {
@@ -125,7 +126,7 @@ namespace TimesheetTracker.Report
                 {
                     try
                     {
-                        list_clock.Clear();
+                        List<TC_Entity.EC_Clock> clocks = new List<TC_Entity.EC_Clock>();
                         totalSalaries = 0;
 
                         int no = 0;
@@ -149,13 +150,15 @@ namespace TimesheetTracker.Report
                             totalSalaries += ec.Salary;
                             ec.StrSalary = Static.RoundNumber(ec.Salary);
 
-                            list_clock.Add(ec);
+                            clocks.Add(ec);
                         }
 
-                        // Controls may only be touched on the UI thread. Invoke runs this there
-                        // and blocks the worker until it finishes.
+                        // Controls and the bound list may only be touched on the UI thread. Invoke
+                        // runs this there and blocks the worker until it finishes.
                         this.Dispatcher.Invoke(new Action(() =>
                         {
+                            list_clock.Clear();
+                            list_clock.AddRange(clocks);
                             lvReport.Items.Refresh();
 
                             // The right margin equals the list width minus the columns' width,
@@ -178,6 +181,15 @@ namespace TimesheetTracker.Report
                     }
                 });
                 getdata_thread.Start();
+            }
+            else
+            {
+                Thread running = getdata_thread;
+                new Thread(() =>
+                {
+                    running.Join();
+                    this.Dispatcher.Invoke(new Action(() => GetCLockData(condition)));
+                }).Start();
             }
         }
 
@@ -383,7 +395,7 @@ namespace TimesheetTracker.Report
         {
             // Writes the cached rows matching the search text to list_report.csv, under the
             // localized list_report title.
-            Static.WriteDataTableToExcel(tblClock, "[Firstname] like '%" + txbSearch.Text.Trim() + "%' or [Lastname] like '%" + txbSearch.Text.Trim() + "%' or [Username] like '%" + txbSearch.Text.Trim() + "%'", false, this.FindResource("list_report").ToString(), @"list_report.csv");           
+            Static.WriteDataTableToExcel(tblClock, "[Firstname] like '%" + EscapeLikeValue(txbSearch.Text.Trim()) + "%' or [Lastname] like '%" + EscapeLikeValue(txbSearch.Text.Trim()) + "%' or [Username] like '%" + EscapeLikeValue(txbSearch.Text.Trim()) + "%'", false, this.FindResource("list_report").ToString(), @"list_report.csv");           
         }
 
         private void hplExportPDF_Click(object sender, RoutedEventArgs e)
