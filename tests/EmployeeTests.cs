@@ -22,12 +22,16 @@ namespace Tests
             Assert.Single(user.GetData(string.Format("where u.[Code] like '{0}'", "A001"), Conn).Rows);
             Assert.Empty(user.GetData(string.Format("where u.[Code] like '{0}'", "B002"), Conn).Rows);
 
-            DataRow row = user.GetDatas(string.Format("where [Username] like '{0}'", "bert"), Conn).Rows[0];
+            DataRow row = user.GetDatas(string.Format("where [Username] = '{0}'", "bert"), Conn).Rows[0];
             Assert.Equal(7, int.Parse(row["UserID"].ToString()));
             Assert.Equal("Female", row["GenderName"]);
             Assert.Equal("Staff", row["PositionName"]);
             Assert.Equal("Hourly", row["PayeeTypeName"]);
             Assert.True(bool.Parse(row["UseDefaultWorkingTime"].ToString()));
+
+            // PersonalMenuPageUC's lookup of the logged-in employee: an underscore is no wildcard.
+            AddUser(8, "b_rt");
+            Assert.Equal("8", user.GetDatas(string.Format("where [Username] = '{0}'", "b_rt"), Conn).Rows.Cast<DataRow>().Single()["UserID"].ToString());
         }
 
         [Fact]
@@ -58,7 +62,7 @@ namespace Tests
             AddUser(1, "anna");
             Assert.Equal(1, user.Update("anna", "newhash", Conn));
             Assert.Equal(0, user.Update("nobody", "newhash", Conn));
-            Assert.Single(user.GetData("where u.[Username] like 'anna' and u.[Password] = 'newhash'", Conn).Rows);
+            Assert.Single(user.GetData("where u.[Username] = 'anna' and u.[Password] = 'newhash'", Conn).Rows);
         }
 
         [Fact]
@@ -109,11 +113,11 @@ namespace Tests
         }
 
         /// <summary>
-        /// NewEmployeePopupUC's checks: the trimmed text, quotes doubled, matched with like, the form's UserID left out.
+        /// NewEmployeePopupUC's checks: the trimmed text, quotes doubled, matched whole in any case, the form's UserID left out.
         /// </summary>
         private bool Taken(string _column, string _text, int _userID = 0)
         {
-            return user.GetData(string.Format("where u.[{0}] like '{1}' and u.[UserID] <> {2}", _column, _text.Trim().Replace("'", "''"), _userID), Conn).Rows.Count > 0;
+            return user.GetData(string.Format("where u.[{0}] = '{1}' collate nocase and u.[UserID] <> {2}", _column, _text.Trim().Replace("'", "''"), _userID), Conn).Rows.Count > 0;
         }
 
         [Fact]

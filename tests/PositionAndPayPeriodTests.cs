@@ -11,7 +11,7 @@ namespace Tests
 
         private bool IsPositionExist(string _name, int _positionID)
         {
-            return position.IsPositionExist(string.Format("where [PositionName] like '{0}' and [PositionID] != {1}", _name.Replace("'", "''"), _positionID), Conn);
+            return position.IsPositionExist(string.Format("where [PositionName] = '{0}' and [PositionID] != {1}", _name.Replace("'", "''"), _positionID), Conn);
         }
 
         [Fact]

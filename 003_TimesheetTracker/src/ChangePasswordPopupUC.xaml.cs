@@ -91,7 +91,7 @@ namespace TimesheetTracker
                 return false;
             }
 
-            System.Data.DataTable dt = user.GetData(string.Format("where u.[Username] like '{0}' and u.[Password] = '{1}'", (App.Username ?? string.Empty).Replace("'", "''"), App.MD5Hash(pwbCurrentPassword.Password.Trim())), App.ConnectDB);
+            System.Data.DataTable dt = user.GetData(string.Format("where u.[Username] = '{0}' and u.[Password] = '{1}'", (App.Username ?? string.Empty).Replace("'", "''"), App.MD5Hash(pwbCurrentPassword.Password.Trim())), App.ConnectDB);
             if (dt == null || dt.Rows.Count == 0)
             {
                 tblNotifications.Text = FindResource("current_password_incorrect").ToString();

@@ -108,7 +108,7 @@ namespace TimesheetTracker
             else
             {
                 // Check exist
-                if (position.IsPositionExist(string.Format("where [PositionName] like '{0}' and [PositionID] != {1}", name.Replace("'", "''"), PositionID), App.ConnectDB))
+                if (position.IsPositionExist(string.Format("where [PositionName] = '{0}' and [PositionID] != {1}", name.Replace("'", "''"), PositionID), App.ConnectDB))
                 {
                     tblNotifications.Text = FindResource("this_position_name_is_exist").ToString();
                     txbPositionName.Focus();

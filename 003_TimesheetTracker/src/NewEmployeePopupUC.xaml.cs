@@ -147,7 +147,7 @@ namespace TimesheetTracker
             }
             else if(!string.IsNullOrEmpty(txtCode.Text.Trim()))
             {
-                var dtData = user.GetData(string.Format("where u.[Code] like '{0}' and u.[UserID] <> {1}", txtCode.Text.Trim().Replace("'", "''"), CurrentUser.UserID), App.ConnectDB);
+                var dtData = user.GetData(string.Format("where u.[Code] = '{0}' collate nocase and u.[UserID] <> {1}", txtCode.Text.Trim().Replace("'", "''"), CurrentUser.UserID), App.ConnectDB);
                 if(dtData != null && dtData.Rows.Count > 0)
                 {
                     tblNotifications.Text = this.FindResource("barcode_entered_exist").ToString();
@@ -164,7 +164,7 @@ namespace TimesheetTracker
             }
             else
             {
-                var dtData = user.GetData(string.Format("where u.[Username] like '{0}' and u.[UserID] <> {1}", txtUsername.Text.Trim().Replace("'", "''"), CurrentUser.UserID), App.ConnectDB);
+                var dtData = user.GetData(string.Format("where u.[Username] = '{0}' and u.[UserID] <> {1}", txtUsername.Text.Trim().Replace("'", "''"), CurrentUser.UserID), App.ConnectDB);
                 if(this.CurrentUser.Username.Trim().ToLower() == "admin" || (dtData != null && dtData.Rows.Count > 0))
                 {
                     tblNotifications.Text = this.FindResource("username_entered_exist").ToString();

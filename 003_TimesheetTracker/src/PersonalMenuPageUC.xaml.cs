@@ -25,7 +25,7 @@ namespace TimesheetTracker
             App.IsCanBack = false;
             runFirstName.Text = App.FirstName;
             string username = App.Username == null ? null : App.Username.Replace("'", "''");
-            System.Data.DataTable dtUser = user.GetDatas(string.Format("where [Username] like '{0}'", username), App.ConnectDB);
+            System.Data.DataTable dtUser = user.GetDatas(string.Format("where [Username] = '{0}'", username), App.ConnectDB);
             if (dtUser != null && dtUser.Rows.Count > 0)
             {
                 System.Data.DataRow dr = dtUser.Rows[0];
