@@ -108,6 +108,8 @@ namespace TimesheetTracker
                     File.Delete(string.Format("{0}/{1}.png", App.AvatarDirectory, -1));
                 }
                 Manager.Username = App.Username;
+                // The secret email as its key was made from it, so the forgotten-password check finds it.
+                Manager.SecretEmail = txbSecretEmail.Text.Trim().ToLower();
                 // Execute update account string
                 manager.Update(Manager, App.ConnectDB);
                 // The new password (CheckInput hashed it into Manager.Password)
@@ -406,7 +408,7 @@ namespace TimesheetTracker
                         mailMessage.Body = _mailBody;
                         mailMessage.Subject = _mailSubject;
 
-                        System.Net.Mail.SmtpClient SmtpServer = new System.Net.Mail.SmtpClient
+                        using System.Net.Mail.SmtpClient SmtpServer = new System.Net.Mail.SmtpClient
                         {
                             Host = _smtpHost,
                             Port = 587,
@@ -430,6 +432,10 @@ namespace TimesheetTracker
                             tblNotifications.Text = ex.Message;
                             txbSecretEmail.Focus();
                         });
+                    }
+                    finally
+                    {
+                        mailMessage?.Dispose();
                     }
                     Dispatcher.Invoke(() =>
                     {
