@@ -31,6 +31,9 @@ namespace TimesheetTracker
         private void Calendar_SelectedDatesChanged(object sender, SelectionChangedEventArgs e)
         {
             var calendar = sender as Calendar;
+            // A deselected date (Ctrl+click) leaves the shown date as it was.
+            if (calendar.SelectedDate == null)
+                return;
             SelectedDateTime = calendar.SelectedDate.Value;
             tblSelectedDate.Text = SelectedDateTime.ToString("MM/dd/yyyy");
             ctmCalendar.IsOpen = false;

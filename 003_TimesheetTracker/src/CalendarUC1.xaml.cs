@@ -45,6 +45,9 @@ namespace TimesheetTracker
         private void calendar_SelectedDatesChanged(object sender, SelectionChangedEventArgs e)
         {
             var calendar = sender as Calendar;
+            // A deselected date (Ctrl+click) leaves the shown date as it was.
+            if (calendar.SelectedDate == null)
+                return;
             Calendar = calendar;
             SelectedDateTime = calendar.SelectedDate.Value;
             tblSelectedDate.Text = SelectedDateTime.ToString("MM/dd/yyyy");
