@@ -53,6 +53,11 @@ namespace TimesheetTracker
 
                 double valueTimeCheckOut = hour * 3600 + ClockOutTime.MinuteWorkingTime.TimeValue * 60 + ClockOutTime.SecondWorkingTime.TimeValue;
                 DateTime clockOutDate = doCheckIn.AddSeconds(valueTimeCheckOut);
+                // A time before the clock-in's, on a next day that has come, ends a shift past midnight.
+                if (clockOutDate.CompareTo(clockInDate) < 0 && clockOutDate.AddDays(1).CompareTo(DateTime.Now) <= 0)
+                {
+                    clockOutDate = clockOutDate.AddDays(1);
+                }
                 //Nếu check Out nhỏ hơn hoặc bằng check In thì báo lỗi
                 if (clockOutDate.CompareTo(clockInDate) <= 0)
                 {

@@ -16,7 +16,7 @@ namespace TimesheetTracker
         public WorkingTime(string _titleKey, int _row)
         {
             TitleKey = _titleKey;
-            IsAMSelected = true;
+            IsAMSelected = DateTime.Now.Hour < 12;
             MainGrid = new Grid();
             Grid.SetRow(MainGrid, _row);
         }
