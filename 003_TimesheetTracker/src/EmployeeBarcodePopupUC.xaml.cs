@@ -95,7 +95,15 @@ namespace TimesheetTracker
                         type = BarcodeLib.SaveTypes.TIFF;
                         break;
                 }
-                barcodeLib.SaveImage(saveFileDialog.FileName, type);
+                try
+                {
+                    barcodeLib.SaveImage(saveFileDialog.FileName, type);
+                }
+                catch (Exception ex)
+                {
+                    ShowNotification(ex.Message);
+                    return;
+                }
 
                 await Task.Delay(0);
                 grdEmployeeBarcode.Visibility = Visibility.Collapsed;
