@@ -16,7 +16,7 @@ namespace TimesheetTracker
         #region LowerToUpperCaseConverter - Convert
         public object Convert(object _value, Type _targetType, object _parameter, CultureInfo _culture)
         {
-            return _value.ToString().ToUpper();
+            return (_value ?? string.Empty).ToString().ToUpper();
         }
         #endregion
 

@@ -30,6 +30,8 @@ namespace TimesheetTracker
         private async void SettingsPage_Loaded(object sender, RoutedEventArgs e)
         {
             ClosePopup();
+            // The quick guide's own checkbox may have changed this setting since the last visit.
+            chkShowQuickGuideAfterOpeningTheApp.IsChecked = App.ShowQuickGuide;
             SetEvent();
             await Task.Delay(0);
         }
@@ -57,7 +59,8 @@ namespace TimesheetTracker
         private Thread SetEventThread { get; set; }
         private void SetEvent()
         {
-            if ((SetEventThread == null) || (SetEventThread.ThreadState != ThreadState.Running))
+            // Once per page: the page is kept, and each Loaded would add the handlers again.
+            if (SetEventThread == null)
             {
                 SetEventThread = new Thread(() =>
                 {
@@ -294,7 +297,7 @@ namespace TimesheetTracker
                             return;
                         }
                         Thread.Sleep(1000);
-                        if (TheLatestVersion.CompareTo(App.CurrentVersion) > 0)
+                        if (Version.TryParse(TheLatestVersion, out Version newer) && newer > new Version(App.CurrentVersion))
                         {
                             this.Dispatcher.Invoke(new Action(() =>
                             {
