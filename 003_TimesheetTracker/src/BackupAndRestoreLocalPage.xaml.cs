@@ -136,7 +136,19 @@ namespace TimesheetTracker
 
                 // Đóng gói dữ liệu.
                 string file_path = string.Format(@"{0}\{1}.zip", dir, App.DatasName);
-                System.IO.Compression.ZipFile.CreateFromDirectory(App.DatasDirectory, file_path);
+                try
+                {
+                    System.IO.Compression.ZipFile.CreateFromDirectory(App.DatasDirectory, file_path);
+                }
+                catch (Exception ex)
+                {
+                    // A failed zip leaves no backup folder behind; the connection opens again and the failure is shown.
+                    Directory.Delete(dir, true);
+                    App.ConnectDB.OpenConnection();
+                    imgLoading.Visibility = Visibility.Collapsed;
+                    ShowNotifications(ex.Message);
+                    return;
+                }
 
                 // Lấy dữ liệu của file backup để ghi lại thông tin. Nếu file đóng gói bị lỗi thì xóa thư mục backup.
                 DirectoryInfo info = new DirectoryInfo(dir);
@@ -184,7 +196,7 @@ namespace TimesheetTracker
         }
         private async void ConfirmDeleteDelegate(bool _isYes)
         {
-            if (_isYes)
+            if (_isYes && CurrentDatabase != null)
             {
                 imgLoading.Visibility = Visibility.Visible;
 
@@ -217,7 +229,7 @@ namespace TimesheetTracker
         string AutoBackupPath { get; set; }
         private async void ConfirmRestoreDelegate(bool _isYes)
         {
-            if (_isYes)
+            if (_isYes && CurrentDatabase != null)
             {
                 imgLoading.Visibility = Visibility.Visible;
 
@@ -229,16 +241,37 @@ namespace TimesheetTracker
                 // Đóng kết nối đến file SQL.
                 App.ConnectDB.CloseConnection();
 
-                // Đóng gói dữ liệu để lưu làm backup khi khôi phục.
-                AutoBackupPath = string.Format(@"{0}\{1}.zip", backup_path, App.DatasName); // Nơi lưu backup trước khi thực hiện việc khôi phục.
-                System.IO.Compression.ZipFile.CreateFromDirectory(App.DatasDirectory, AutoBackupPath); // Tạo dữ liệu backup trước khi dùng để khôi phục.
-
-                // Khôi phục dữ liệu.
-                if (Directory.Exists(App.DatasDirectory))
+                bool is_replacing = false;
+                try
                 {
-                    Directory.Delete(App.DatasDirectory, true);
+                    // Đóng gói dữ liệu để lưu làm backup khi khôi phục.
+                    AutoBackupPath = string.Format(@"{0}\{1}.zip", backup_path, App.DatasName); // Nơi lưu backup trước khi thực hiện việc khôi phục.
+                    System.IO.Compression.ZipFile.CreateFromDirectory(App.DatasDirectory, AutoBackupPath); // Tạo dữ liệu backup trước khi dùng để khôi phục.
+
+                    // Khôi phục dữ liệu.
+                    is_replacing = true;
+                    if (Directory.Exists(App.DatasDirectory))
+                    {
+                        Directory.Delete(App.DatasDirectory, true);
+                    }
+                    System.IO.Compression.ZipFile.ExtractToDirectory(string.Format(@"{0}\{1}.zip", CurrentDatabase.Path, App.DatasName), App.DatasDirectory);
                 }
-                System.IO.Compression.ZipFile.ExtractToDirectory(string.Format(@"{0}\{1}.zip", CurrentDatabase.Path, App.DatasName), App.DatasDirectory);
+                catch (Exception ex)
+                {
+                    // A failed restore puts back the data zipped above, as Undo does, before the connection opens again and the failure is shown.
+                    if (is_replacing)
+                    {
+                        if (Directory.Exists(App.DatasDirectory))
+                        {
+                            Directory.Delete(App.DatasDirectory, true);
+                        }
+                        System.IO.Compression.ZipFile.ExtractToDirectory(AutoBackupPath, App.DatasDirectory);
+                    }
+                    App.ConnectDB.OpenConnection();
+                    imgLoading.Visibility = Visibility.Collapsed;
+                    ShowNotifications(ex.Message);
+                    return;
+                }
 
                 // Mở lại kết nối đến file SQL.
                 App.ConnectDB.OpenConnection();
