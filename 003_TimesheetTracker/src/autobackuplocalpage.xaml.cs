@@ -167,16 +167,44 @@ namespace TimesheetTracker
 
                 App.ConnectDB.CloseConnection();
 
-                this.AutoBackupPath = string.Format("{0}\\{1}.zip", backupPath, App.DatasName);
+                bool isReplacing = false;
 
-                ZipFile.CreateFromDirectory(App.DatasDirectory, AutoBackupPath);
-
-                if(System.IO.Directory.Exists(App.DatasDirectory))
+                try
                 {
-                    System.IO.Directory.Delete(App.DatasDirectory, true);
-                }
+                    this.AutoBackupPath = string.Format("{0}\\{1}.zip", backupPath, App.DatasName);
 
-                ZipFile.ExtractToDirectory(string.Format("{0}\\{1}.zip", CurrentDatabase.Path,App.DatasName), App.DatasDirectory);
+                    ZipFile.CreateFromDirectory(App.DatasDirectory, AutoBackupPath);
+
+                    isReplacing = true;
+
+                    if(System.IO.Directory.Exists(App.DatasDirectory))
+                    {
+                        System.IO.Directory.Delete(App.DatasDirectory, true);
+                    }
+
+                    ZipFile.ExtractToDirectory(string.Format("{0}\\{1}.zip", CurrentDatabase.Path,App.DatasName), App.DatasDirectory);
+                }
+                catch (Exception ex)
+                {
+                    // A failed restore puts back the data zipped above, as Undo does, before the connection opens again and the failure is shown.
+                    if (isReplacing)
+                    {
+                        if (System.IO.Directory.Exists(App.DatasDirectory))
+                        {
+                            System.IO.Directory.Delete(App.DatasDirectory, true);
+                        }
+
+                        ZipFile.ExtractToDirectory(AutoBackupPath, App.DatasDirectory);
+                    }
+
+                    App.ConnectDB.OpenConnection();
+
+                    this.imgLoading.Visibility = Visibility.Hidden;
+
+                    this.ShowNotifications(ex.Message);
+
+                    return;
+                }
 
                 App.ConnectDB.OpenConnection();
 
