@@ -54,27 +54,34 @@ namespace TimesheetTracker
             IsLoggedIn = await LoginGoogleDrive();
             if (IsLoggedIn)
             {
-                About = await AboutGet(DriveService);
-
-                if (About != null)
+                try
                 {
-                    if (About.User.PhotoLink != null)
+                    About = await AboutGet(DriveService);
+
+                    if (About != null)
                     {
-                        imgAvatar.Source = new BitmapImage(new Uri(About.User.PhotoLink));
-                    }
-                    else
-                    {
-                        imgAvatar.Source = null;
-                        tblAvatar.Text = About.User.DisplayName.Trim().Substring(0, 1).ToUpper();
+                        if (About.User.PhotoLink != null)
+                        {
+                            imgAvatar.Source = new BitmapImage(new Uri(About.User.PhotoLink));
+                        }
+                        else
+                        {
+                            imgAvatar.Source = null;
+                            tblAvatar.Text = About.User.DisplayName.Trim().Substring(0, 1).ToUpper();
+                        }
+
+                        btnDisplayName.Content = About.User.DisplayName;
+                        tblEmailAddress.Text = About.User.EmailAddress;
+                        btnSignIn.Visibility = Visibility.Hidden;
                     }
 
-                    btnDisplayName.Content = About.User.DisplayName;
-                    tblEmailAddress.Text = About.User.EmailAddress;
-                    btnSignIn.Visibility = Visibility.Hidden;
+                    BackupFolder = await CreateFolder(string.Format("{0}_Backup", App.SoftName), DriveService);
+                    await GetDatas(DriveService);
                 }
-
-                BackupFolder = await CreateFolder(string.Format("{0}_Backup", App.SoftName), DriveService);
-                await GetDatas(DriveService);
+                catch (Exception ex)
+                {
+                    ShowNotifications(ex.Message);
+                }
             }
             imgLoading.Visibility = Visibility.Collapsed;
 
@@ -179,11 +186,13 @@ namespace TimesheetTracker
                 request.Fields = "nextPageToken, files(id, name, size, parents, modifiedTime)";
                 request.PageToken = pageToken;
 
-                List<File> files = (await request.ExecuteAsync()).Files.ToList();
+                FileList result = await request.ExecuteAsync();
+                List<File> files = result.Files.ToList();
+                pageToken = result.NextPageToken;
                 for (int i = 0; i < files.Count; i++)
                 {
                     Database database = new Database();
-                    database.No = i + 1;
+                    database.No = databases.Count + 1;
                     database.BackupDate = files[i].ModifiedTime.Value;
                     database.FileSize = files[i].Size.Value;
                     database.FileID = files[i].Id;
@@ -283,48 +292,69 @@ namespace TimesheetTracker
             {
                 imgLoading.Visibility = Visibility.Visible;
 
-                string dateNow = "TST_" + DateTime.Now.ToString("MM_dd_yyyy_hh_mm_ss_tt", new System.Globalization.CultureInfo("en-US"));
-                string manualDirectory = string.Format("{0}\\{1}", App.ManualBackupDirectory, dateNow);
-                Directory.CreateDirectory(manualDirectory);
-
-                App.ConnectDB.CloseConnection();
-                string newDataPath = string.Format("{0}\\{1}.zip", manualDirectory, App.DatasName);
-                ZipFile.CreateFromDirectory(App.DatasDirectory, newDataPath);
-                App.ConnectDB.OpenConnection();
-
-                File folderMetadata = new File();
-                folderMetadata.Name = dateNow;
-                folderMetadata.MimeType = "application/vnd.google-apps.folder";
-                folderMetadata.Parents = new List<string>() { BackupFolder.Id };
-                FilesResource.CreateRequest folderCreateRequest = DriveService.Files.Create(folderMetadata);
-                folderCreateRequest.Fields = "id";
-                File folder = await folderCreateRequest.ExecuteAsync();
-
-
-                File fileMetadata = new File();
-                fileMetadata.Name = string.Format("{0}.zip", App.DatasName);
-                fileMetadata.Parents = new List<string>() { folder.Id };
-                FilesResource.CreateMediaUpload newBackupFileRequest;
-                using (FileStream stream = new FileStream(newDataPath, FileMode.Open))
+                try
                 {
-                    newBackupFileRequest = DriveService.Files.Create(fileMetadata, stream, "application/zip");
-                    newBackupFileRequest.Fields = "id, modifiedTime, size, parents";
-                    await newBackupFileRequest.UploadAsync();
+                    string dateNow = "TST_" + DateTime.Now.ToString("MM_dd_yyyy_hh_mm_ss_tt", new System.Globalization.CultureInfo("en-US"));
+                    string manualDirectory = string.Format("{0}\\{1}", App.ManualBackupDirectory, dateNow);
+                    Directory.CreateDirectory(manualDirectory);
+
+                    App.ConnectDB.CloseConnection();
+                    string newDataPath = string.Format("{0}\\{1}.zip", manualDirectory, App.DatasName);
+                    try
+                    {
+                        ZipFile.CreateFromDirectory(App.DatasDirectory, newDataPath);
+                    }
+                    finally
+                    {
+                        App.ConnectDB.OpenConnection();
+                    }
+
+                    File folderMetadata = new File();
+                    folderMetadata.Name = dateNow;
+                    folderMetadata.MimeType = "application/vnd.google-apps.folder";
+                    folderMetadata.Parents = new List<string>() { BackupFolder.Id };
+                    FilesResource.CreateRequest folderCreateRequest = DriveService.Files.Create(folderMetadata);
+                    folderCreateRequest.Fields = "id";
+                    File folder = await folderCreateRequest.ExecuteAsync();
+
+
+                    File fileMetadata = new File();
+                    fileMetadata.Name = string.Format("{0}.zip", App.DatasName);
+                    fileMetadata.Parents = new List<string>() { folder.Id };
+                    FilesResource.CreateMediaUpload newBackupFileRequest;
+                    Google.Apis.Upload.IUploadProgress upload;
+                    using (FileStream stream = new FileStream(newDataPath, FileMode.Open))
+                    {
+                        newBackupFileRequest = DriveService.Files.Create(fileMetadata, stream, "application/zip");
+                        newBackupFileRequest.Fields = "id, modifiedTime, size, parents";
+                        upload = await newBackupFileRequest.UploadAsync();
+                    }
+                    if (upload.Status != Google.Apis.Upload.UploadStatus.Completed)
+                    {
+                        // A failed upload takes its new folder off the drive again; its error is shown below.
+                        await DriveService.Files.Delete(folder.Id).ExecuteAsync();
+                        throw upload.Exception;
+                    }
+
+                    File newBackupFile = newBackupFileRequest.ResponseBody;
+                    Directory.Delete(manualDirectory, true);
+                    Database newDatabase = new Database();
+                    newDatabase.No = databases.Count + 1;
+                    newDatabase.BackupDate = newBackupFile.ModifiedTime.Value;
+                    newDatabase.FileSize = newBackupFile.Size.Value;
+                    newDatabase.FileID = newBackupFile.Id;
+                    newDatabase.ParentID = newBackupFile.Parents?[0];
+                    databases.Add(newDatabase);
+                    runTotal.Text = databases.Count.ToString();
+
+                    imgLoading.Visibility = Visibility.Collapsed;
+                    ShowNotifications(this.FindResource("backup_the_database_successfully").ToString());
                 }
-
-                File newBackupFile = newBackupFileRequest.ResponseBody;
-                Directory.Delete(manualDirectory, true);
-                Database newDatabase = new Database();
-                newDatabase.No = databases.Count + 1;
-                newDatabase.BackupDate = newBackupFile.ModifiedTime.Value;
-                newDatabase.FileSize = newBackupFile.Size.Value;
-                newDatabase.FileID = newBackupFile.Id;
-                newDatabase.ParentID = newBackupFile.Parents?[0];
-                databases.Add(newDatabase);
-                runTotal.Text = databases.Count.ToString();
-
-                imgLoading.Visibility = Visibility.Collapsed;
-                ShowNotifications(this.FindResource("backup_the_database_successfully").ToString());
+                catch (Exception ex)
+                {
+                    imgLoading.Visibility = Visibility.Collapsed;
+                    ShowNotifications(ex.Message);
+                }
             }
         }
         private void btnDelete_Click(object sender, RoutedEventArgs e)
@@ -343,16 +373,24 @@ namespace TimesheetTracker
         }
         private async void ConfirmDeleteDelegate(bool _isYes)
         {
-            if (_isYes)
+            if (_isYes && CurrentDatabase != null)
             {
                 imgLoading.Visibility = Visibility.Visible;
-                FilesResource.DeleteRequest request = DriveService.Files.Delete(CurrentDatabase.ParentID);
-                await request.ExecuteAsync();
+                try
+                {
+                    FilesResource.DeleteRequest request = DriveService.Files.Delete(CurrentDatabase.ParentID);
+                    await request.ExecuteAsync();
 
-                databases.Remove(CurrentDatabase);
-                runTotal.Text = databases.Count.ToString();
-                imgLoading.Visibility = Visibility.Collapsed;
-                ShowNotifications(this.FindResource("delete_the_database_successfully").ToString());
+                    databases.Remove(CurrentDatabase);
+                    runTotal.Text = databases.Count.ToString();
+                    imgLoading.Visibility = Visibility.Collapsed;
+                    ShowNotifications(this.FindResource("delete_the_database_successfully").ToString());
+                }
+                catch (Exception ex)
+                {
+                    imgLoading.Visibility = Visibility.Collapsed;
+                    ShowNotifications(ex.Message);
+                }
             }
         }
 
@@ -372,7 +410,7 @@ namespace TimesheetTracker
         }
         private async void ConfirmRestoreDelegate(bool _isYes)
         {
-            if (_isYes)
+            if (_isYes && CurrentDatabase != null)
             {
                 imgLoading.Visibility = Visibility.Visible;
 
@@ -381,42 +419,70 @@ namespace TimesheetTracker
                 Directory.CreateDirectory(autoBackupDirectory);
 
                 App.ConnectDB.CloseConnection();
-                AutoBackupPath = string.Format("{0}\\{1}.zip", autoBackupDirectory, App.DatasName);
-                ZipFile.CreateFromDirectory(App.DatasDirectory, AutoBackupPath);
-
-                FilesResource.GetRequest download = DriveService.Files.Get(CurrentDatabase.FileID);
-                bool isCompleted = false;
-
-                using (FileStream stream = new FileStream(string.Format("{0}\\{1}.zip", App.CurrentDirectory, App.DatasName), FileMode.Create, FileAccess.ReadWrite))
+                bool isReplacing = false;
+                try
                 {
-                    download.MediaDownloader.ProgressChanged += (Google.Apis.Download.IDownloadProgress _progress) =>
+                    AutoBackupPath = string.Format("{0}\\{1}.zip", autoBackupDirectory, App.DatasName);
+                    ZipFile.CreateFromDirectory(App.DatasDirectory, AutoBackupPath);
+
+                    FilesResource.GetRequest download = DriveService.Files.Get(CurrentDatabase.FileID);
+                    bool isCompleted = false;
+                    Google.Apis.Download.IDownloadProgress progress;
+
+                    using (FileStream stream = new FileStream(string.Format("{0}\\{1}.zip", App.CurrentDirectory, App.DatasName), FileMode.Create, FileAccess.ReadWrite))
                     {
-                        switch (_progress.Status)
+                        download.MediaDownloader.ProgressChanged += (Google.Apis.Download.IDownloadProgress _progress) =>
                         {
-                            case (Google.Apis.Download.DownloadStatus.Completed):
-                                Console.WriteLine("completed");
-                                isCompleted = true;
-                                break;
-                            case (Google.Apis.Download.DownloadStatus.Downloading):
-                                Console.WriteLine("downloading");
-                                break;
-                            case (Google.Apis.Download.DownloadStatus.Failed):
-                                Console.WriteLine("falied");
-                                break;
-                        }
-                    };
-                    await download.DownloadAsync(stream);
-                }
-                if (isCompleted)
-                {
-                    if (Directory.Exists(App.DatasDirectory))
-                    {
-                        Directory.Delete(App.DatasDirectory, true);
+                            switch (_progress.Status)
+                            {
+                                case (Google.Apis.Download.DownloadStatus.Completed):
+                                    Console.WriteLine("completed");
+                                    isCompleted = true;
+                                    break;
+                                case (Google.Apis.Download.DownloadStatus.Downloading):
+                                    Console.WriteLine("downloading");
+                                    break;
+                                case (Google.Apis.Download.DownloadStatus.Failed):
+                                    Console.WriteLine("falied");
+                                    break;
+                            }
+                        };
+                        progress = await download.DownloadAsync(stream);
                     }
-                    ZipFile.ExtractToDirectory(string.Format("{0}\\{1}.zip", App.CurrentDirectory, App.DatasName), App.DatasDirectory);
+                    if (isCompleted)
+                    {
+                        isReplacing = true;
+                        if (Directory.Exists(App.DatasDirectory))
+                        {
+                            Directory.Delete(App.DatasDirectory, true);
+                        }
+                        ZipFile.ExtractToDirectory(string.Format("{0}\\{1}.zip", App.CurrentDirectory, App.DatasName), App.DatasDirectory);
 
+                        System.IO.File.Delete(string.Format("{0}\\{1}.zip", App.CurrentDirectory, App.DatasName));
+
+                    }
+                    else
+                    {
+                        throw progress.Exception;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    // A failed restore removes its download and puts back the data zipped above, as Undo does,
+                    // before the connection opens again and the failure is shown.
                     System.IO.File.Delete(string.Format("{0}\\{1}.zip", App.CurrentDirectory, App.DatasName));
-
+                    if (isReplacing)
+                    {
+                        if (Directory.Exists(App.DatasDirectory))
+                        {
+                            Directory.Delete(App.DatasDirectory, true);
+                        }
+                        ZipFile.ExtractToDirectory(AutoBackupPath, App.DatasDirectory);
+                    }
+                    App.ConnectDB.OpenConnection();
+                    imgLoading.Visibility = Visibility.Collapsed;
+                    ShowNotifications(ex.Message);
+                    return;
                 }
 
                 App.ConnectDB.OpenConnection();
