@@ -323,17 +323,24 @@ namespace TimesheetTracker
                     fileMetadata.Parents = new List<string>() { folder.Id };
                     FilesResource.CreateMediaUpload newBackupFileRequest;
                     Google.Apis.Upload.IUploadProgress upload;
-                    using (FileStream stream = new FileStream(newDataPath, FileMode.Open))
+                    try
                     {
-                        newBackupFileRequest = DriveService.Files.Create(fileMetadata, stream, "application/zip");
-                        newBackupFileRequest.Fields = "id, modifiedTime, size, parents";
-                        upload = await newBackupFileRequest.UploadAsync();
+                        using (FileStream stream = new FileStream(newDataPath, FileMode.Open))
+                        {
+                            newBackupFileRequest = DriveService.Files.Create(fileMetadata, stream, "application/zip");
+                            newBackupFileRequest.Fields = "id, modifiedTime, size, parents";
+                            upload = await newBackupFileRequest.UploadAsync();
+                        }
+                        if (upload.Status != Google.Apis.Upload.UploadStatus.Completed)
+                        {
+                            throw upload.Exception;
+                        }
                     }
-                    if (upload.Status != Google.Apis.Upload.UploadStatus.Completed)
+                    catch
                     {
-                        // A failed upload takes its new folder off the drive again; its error is shown below.
+                        // A failed or timed-out upload takes its new folder off the drive again; its error is shown below.
                         await DriveService.Files.Delete(folder.Id).ExecuteAsync();
-                        throw upload.Exception;
+                        throw;
                     }
 
                     File newBackupFile = newBackupFileRequest.ResponseBody;
