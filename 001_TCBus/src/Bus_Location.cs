@@ -24,9 +24,9 @@ namespace TC_Bus
             return dalLocation.Delete(_ecLocation);
         }
 
-        public DataTable GetData (String _ecLocation)
+        public DataTable GetData(String _condition)
         {
-            return dalLocation.GetData(_ecLocation);
+            return dalLocation.GetData(_condition);
         }
     }
 }
