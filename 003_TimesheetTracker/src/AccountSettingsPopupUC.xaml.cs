@@ -271,9 +271,9 @@ namespace TimesheetTracker
         /// <param name="e"></param>
         private void HandledGenderSignal(object sender, RoutedEventArgs e)
         {
-            var ucPosition = (GenderUC)e.Source;
-            Manager.GenderID = ucPosition.GenderID;
-            Manager.GenderName = ucPosition.GenderName;
+            var genderUC = (GenderUC)e.Source;
+            Manager.GenderID = genderUC.GenderID;
+            Manager.GenderName = genderUC.GenderName;
         }
 
         /// <summary>
@@ -283,8 +283,8 @@ namespace TimesheetTracker
         /// <param name="e"></param>
         private void HandledBirthdaySignal(object sender, RoutedEventArgs e)
         {
-            var CalendarUC = (CalendarUC1)e.Source;
-            Manager.Birthday = App.ConvertToUnixTimestamp(CalendarUC.SelectedDateTime);
+            var calendarUC = (CalendarUC1)e.Source;
+            Manager.Birthday = App.ConvertToUnixTimestamp(calendarUC.SelectedDateTime);
         }
 
         /// <summary>
