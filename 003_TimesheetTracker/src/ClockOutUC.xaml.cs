@@ -42,7 +42,7 @@ namespace TimesheetTracker
             if (Clock != null)
             {
                 DateTime clockInDate = App.ConvertFromUnitTimestamp(Clock.CheckInDate);
-                DateTime doCheckIn = clockInDate.Date;
+                DateTime clockInDay = clockInDate.Date;
 
                 //Convert to 24H System
                 int hour = ClockOutTime.HourWorkingTime.TimeValue % 12;
@@ -52,7 +52,7 @@ namespace TimesheetTracker
                 }
 
                 double valueTimeCheckOut = hour * 3600 + ClockOutTime.MinuteWorkingTime.TimeValue * 60 + ClockOutTime.SecondWorkingTime.TimeValue;
-                DateTime clockOutDate = doCheckIn.AddSeconds(valueTimeCheckOut);
+                DateTime clockOutDate = clockInDay.AddSeconds(valueTimeCheckOut);
                 // A time before the clock-in's, on a next day that has come, ends a shift past midnight.
                 if (clockOutDate.CompareTo(clockInDate) < 0 && clockOutDate.AddDays(1).CompareTo(DateTime.Now) <= 0)
                 {
@@ -122,31 +122,31 @@ namespace TimesheetTracker
 
                             //Tính toán giá trị vào trễ (đi muộn), về sớm
                             double goLateTime = 0;//Đi muộn
-                            double comeBackEarlyTime = 0;
+                            double workStartTime = 0;
 
                             if (valueClockInTime <= item.OpenTime)
                             {
-                                comeBackEarlyTime = item.OpenTime;
+                                workStartTime = item.OpenTime;
                             }
                             else
                             {
-                                comeBackEarlyTime = valueClockInTime;
+                                workStartTime = valueClockInTime;
                                 goLateTime = valueClockInTime - item.OpenTime;
                             }
 
                             double goLeaveEarlyTime = 0;//Về sớm
-                            double comeLateTime = 0;
+                            double workEndTime = 0;
                             if (valueTimeCheckOut >= item.CloseTime)
                             {
-                                comeLateTime = item.CloseTime;
+                                workEndTime = item.CloseTime;
                             }
                             else
                             {
-                                comeLateTime = valueTimeCheckOut;
+                                workEndTime = valueTimeCheckOut;
                                 goLeaveEarlyTime = item.CloseTime - valueTimeCheckOut;
                             }
 
-                            item.Duration = comeLateTime - comeBackEarlyTime;
+                            item.Duration = workEndTime - workStartTime;
 
                             checkWorkingTime.Insert(item, App.ConnectDB);
                             //Nếu như đi muộn hoặc về sớm thì mới thêm warning
