@@ -123,7 +123,7 @@ namespace TimesheetTracker
                                     Warning = Application.Current.FindResource(row["Warning"].ToString()).ToString()
                                 };
 
-                                bool isCheckin = row["Warning"].ToString().CompareTo("come_in_late") == 0 || row["Warning"].ToString().CompareTo("come_back") == 0 ? true : false;
+                                bool isCheckin = row["Warning"].ToString().CompareTo("come_in_late") == 0 || row["Warning"].ToString().CompareTo("come_back") == 0;
                                 int currentTime = 0;
                                 if (isCheckin)
                                 {
