@@ -10,7 +10,7 @@ using System.Windows.Controls;
 namespace TimesheetTracker
 {
     /// <summary>
-    /// Interaction logic for ucAccountSettingsPopup.xaml
+    /// Interaction logic for AccountSettingsPopupUC.xaml
     /// </summary>
     public partial class AccountSettingsPopupUC : UserControl
     {
@@ -250,7 +250,7 @@ namespace TimesheetTracker
             switch ((sender as PasswordBox).Uid)
             {
                 case "0":
-                    // tblPlacholderCurrentPassword
+                    // tblPlaceholderCurrentPassword
                     tblPlaceholderCurrentPassword.Visibility = string.IsNullOrWhiteSpace(pwbCurrentPassword.Password) ? Visibility.Visible : Visibility.Collapsed;
                     break;
                 case "1":
@@ -258,7 +258,7 @@ namespace TimesheetTracker
                     tblPlaceholderNewPassword.Visibility = string.IsNullOrWhiteSpace(pwbNewPassword.Password) ? Visibility.Visible : Visibility.Collapsed;
                     break;
                 case "2":
-                    // tblPlacholderConfirmPassword
+                    // tblPlaceholderConfirmPassword
                     tblPlaceholderConfirmPassword.Visibility = string.IsNullOrWhiteSpace(pwbConfirmPassword.Password) ? Visibility.Visible : Visibility.Collapsed;
                     break;
             }
@@ -354,7 +354,7 @@ namespace TimesheetTracker
         /// <summary>
         /// Create email body
         /// </summary>
-        /// <param name="_email"></param>
+        /// <param name="_secretEmail"></param>
         /// <returns></returns>
         private string CreateMailBody(string _secretEmail)
         {
