@@ -96,40 +96,40 @@ namespace TimesheetTracker
         /// <returns></returns>
         private async Task<bool> CheckInput()
         {
-            if (string.IsNullOrEmpty(txtAdiustedHour.Text.Trim()))
+            if (string.IsNullOrEmpty(txtAdjustedHour.Text.Trim()))
             {
-                txtAdiustedHour.Focus();
+                txtAdjustedHour.Focus();
                 tblNotifications.Text = FindResource("enter_adjusted_hour").ToString();
                 return false;
             }
 
-            float adiustedHour = 0;
-            if (float.TryParse(txtAdiustedHour.Text.Trim(), out adiustedHour))
+            float adjustedHour = 0;
+            if (float.TryParse(txtAdjustedHour.Text.Trim(), out adjustedHour))
             {
-                PayPeriodsEdit.AdjustedHour = adiustedHour;
+                PayPeriodsEdit.AdjustedHour = adjustedHour;
             }
             else
             {
-                txtAdiustedHour.Focus();
+                txtAdjustedHour.Focus();
                 tblNotifications.Text = FindResource("adjusted_hour_is_invalid").ToString();
                 return false;
             }
 
-            if (string.IsNullOrEmpty(txtAdiustedRarte.Text.Trim()))
+            if (string.IsNullOrEmpty(txtAdjustedRate.Text.Trim()))
             {
-                txtAdiustedRarte.Focus();
+                txtAdjustedRate.Focus();
                 tblNotifications.Text = FindResource("enter_adjusted_rate").ToString();
                 return false;
             }
 
-            float adiustedRate = 0;
-            if (float.TryParse(txtAdiustedRarte.Text.Trim(), out adiustedRate))
+            float adjustedRate = 0;
+            if (float.TryParse(txtAdjustedRate.Text.Trim(), out adjustedRate))
             {
-                PayPeriodsEdit.AdjustedRate = adiustedRate;
+                PayPeriodsEdit.AdjustedRate = adjustedRate;
             }
             else
             {
-                txtAdiustedRarte.Focus();
+                txtAdjustedRate.Focus();
                 tblNotifications.Text = FindResource("adjusted_rate_is_invalid").ToString();
                 return false;
             }
