@@ -125,7 +125,7 @@ namespace TimesheetTracker
 
         private async Task<bool> CheckInput(RalreLor.WorkingTime _workingTime, RalreLor.WorkingShiftItem _workingShift)
         {
-            RalreLor.WorkingShiftItem previourWorkingShift = null;
+            RalreLor.WorkingShiftItem previousWorkingShift = null;
             RalreLor.WorkingShiftItem nextWorkingShift = null;
             switch (_workingShift.WorkingShift)
             {
@@ -139,7 +139,7 @@ namespace TimesheetTracker
                     break;
                 case (int)WorkingShiftController.AfternoonShift:
                     if (_workingTime.WorkingShiftItem1.OpenTime > -1)
-                        previourWorkingShift = _workingTime.WorkingShiftItem1;
+                        previousWorkingShift = _workingTime.WorkingShiftItem1;
 
                     if (_workingTime.WorkingShiftItem3.OpenTime > -1)
                         nextWorkingShift = _workingTime.WorkingShiftItem3;
@@ -151,17 +151,17 @@ namespace TimesheetTracker
                         nextWorkingShift = _workingTime.WorkingShiftItem4;
 
                     if (_workingTime.WorkingShiftItem2.OpenTime > -1)
-                        previourWorkingShift = _workingTime.WorkingShiftItem2;
+                        previousWorkingShift = _workingTime.WorkingShiftItem2;
                     else if (_workingTime.WorkingShiftItem1.OpenTime > -1)
-                        previourWorkingShift = _workingTime.WorkingShiftItem1;
+                        previousWorkingShift = _workingTime.WorkingShiftItem1;
                     break;
                 case (int)WorkingShiftController.OtherShift:
                     if (_workingTime.WorkingShiftItem3.OpenTime > -1)
-                        previourWorkingShift = _workingTime.WorkingShiftItem3;
+                        previousWorkingShift = _workingTime.WorkingShiftItem3;
                     else if (_workingTime.WorkingShiftItem2.OpenTime > -1)
-                        previourWorkingShift = _workingTime.WorkingShiftItem2;
+                        previousWorkingShift = _workingTime.WorkingShiftItem2;
                     else if (_workingTime.WorkingShiftItem1.OpenTime > -1)
-                        previourWorkingShift = _workingTime.WorkingShiftItem1;
+                        previousWorkingShift = _workingTime.WorkingShiftItem1;
                     break;
             }
 
@@ -171,7 +171,7 @@ namespace TimesheetTracker
                 return false;
             }
 
-            if (previourWorkingShift != null && WorkingShift.OpenTime <= previourWorkingShift.CloseTime)
+            if (previousWorkingShift != null && WorkingShift.OpenTime <= previousWorkingShift.CloseTime)
             {
                 tblNotifications.Text = FindResource(SystemObject.the_time_of_this_shift_must_be_different_to_the_time_if_other_shift.ToString()).ToString();
                 return false;
