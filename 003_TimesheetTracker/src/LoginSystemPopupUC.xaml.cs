@@ -23,7 +23,7 @@ namespace TimesheetTracker
             set;
         }
 
-        CreateNewPasswordUC CreateNewPasowdUC
+        CreateNewPasswordUC CreateNewPasswordUC
         {
             get;
             set;
@@ -67,11 +67,11 @@ namespace TimesheetTracker
         /// <summary>
         /// Method listen Delegate in LoginUC
         /// </summary>
-        /// <param name="_isForgotPassowrd">True is click btnForgotPassword</param>
+        /// <param name="_isForgotPassword">True is click btnForgotPassword</param>
         /// <param name="_isLoggedIn">True is login by username and password</param>
-        private void LoginUC_Delegate(bool _isForgotPassowrd, bool _isLoggedIn)
+        private void LoginUC_Delegate(bool _isForgotPassword, bool _isLoggedIn)
         {
-            if (_isForgotPassowrd)
+            if (_isForgotPassword)
             {
                 if (ForgotPasswordUC == null)
                 {
@@ -115,7 +115,7 @@ namespace TimesheetTracker
         /// <summary>
         /// Method listen Delegate in RegisterPopupUC
         /// </summary>
-        /// <param name="_isRegiser"></param>
+        /// <param name="_isActivation"></param>
         private void RegisterUCDelegate(bool _isActivation)
         {
             if (_isActivation)
@@ -133,13 +133,13 @@ namespace TimesheetTracker
         {
             if (_isOK)
             {
-                if (CreateNewPasowdUC == null)
+                if (CreateNewPasswordUC == null)
                 {
-                    CreateNewPasowdUC = new CreateNewPasswordUC();
-                    CreateNewPasowdUC.Tap += new RoutedEventHandler(HandledCreateNewPasswordSignal);
-                    grdContent.Children.Add(CreateNewPasowdUC);
+                    CreateNewPasswordUC = new CreateNewPasswordUC();
+                    CreateNewPasswordUC.Tap += new RoutedEventHandler(HandledCreateNewPasswordSignal);
+                    grdContent.Children.Add(CreateNewPasswordUC);
                 }
-                CreateNewPasowdUC.grdCreateNewPassword.Visibility = Visibility.Visible;
+                CreateNewPasswordUC.grdCreateNewPassword.Visibility = Visibility.Visible;
             }
             else
             {
