@@ -22,8 +22,7 @@ namespace TimesheetTracker
                 _minutes = (_duration - (_hours * 3600)) / 60;
                 _seconds = _duration - (_hours * 3600) - (_minutes * 60);
             }
-            string _workingHours = string.Format("{0}:{1}:{2}", _hours.ToString("00"), _minutes.ToString("00"), _seconds.ToString("00"));
-            return _workingHours;
+            return string.Format("{0}:{1}:{2}", _hours.ToString("00"), _minutes.ToString("00"), _seconds.ToString("00"));
         }
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {

@@ -107,8 +107,7 @@ namespace TimesheetTracker
 
         private async void btnAdd_Click(object sender, RoutedEventArgs e)
         {
-            var checkInput = await this.CheckInput();
-            if (!checkInput) return;
+            if (!await this.CheckInput()) return;
 
             if (IsEdit)
                 user.Update(CurrentUser, App.ConnectDB);
