@@ -1,8 +1,6 @@
-using System.CodeDom.Compiler;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using System.Windows.Markup;
 
 namespace TimesheetTracker
 {

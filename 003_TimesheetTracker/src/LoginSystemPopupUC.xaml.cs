@@ -1,8 +1,6 @@
-using System.CodeDom.Compiler;
 using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Markup;
 
 namespace TimesheetTracker
 {
@@ -160,7 +158,7 @@ namespace TimesheetTracker
         /// <param name="e"></param>
         private void btnWebAddress_Click(object sender, RoutedEventArgs e)
         {
-            System.Diagnostics.Process.Start(new ProcessStartInfo((sender as Button).Uid) { UseShellExecute = true });
+            Process.Start(new ProcessStartInfo((sender as Button).Uid) { UseShellExecute = true });
         }
     }
 }

@@ -101,7 +101,7 @@ namespace TimesheetTracker
             if(IsAvatarChanged)
             {
                 IsAvatarChanged = false;
-                System.IO.File.Delete(string.Format("{0}/{1}.png", App.AvatarDirectory, "-1"));
+                File.Delete(string.Format("{0}/{1}.png", App.AvatarDirectory, "-1"));
             }
         }
 
@@ -117,8 +117,8 @@ namespace TimesheetTracker
             if(IsAvatarChanged)
             {
                 IsAvatarChanged = false;
-                System.IO.File.Copy(string.Format("{0}/{1}.png", App.AvatarDirectory, "-1"), string.Format("{0}/{1}.png", App.AvatarDirectory, CurrentUser.UserID.ToString()), true);
-                System.IO.File.Delete(string.Format("{0}/{1}.png", App.AvatarDirectory, "-1"));
+                File.Copy(string.Format("{0}/{1}.png", App.AvatarDirectory, "-1"), string.Format("{0}/{1}.png", App.AvatarDirectory, CurrentUser.UserID.ToString()), true);
+                File.Delete(string.Format("{0}/{1}.png", App.AvatarDirectory, "-1"));
             }
 
             // Delegate
@@ -260,7 +260,7 @@ namespace TimesheetTracker
             if (openFileDialog.ShowDialog() == true)
             {
                 IsAvatarChanged = true;
-                System.IO.File.Copy(openFileDialog.FileName, string.Format("{0}/{1}.png", App.AvatarDirectory, "-1"), true);
+                File.Copy(openFileDialog.FileName, string.Format("{0}/{1}.png", App.AvatarDirectory, "-1"), true);
                 this.CurrentUser.AvatarUserID = 0;
                 this.CurrentUser.AvatarUserID = -1;
             }
