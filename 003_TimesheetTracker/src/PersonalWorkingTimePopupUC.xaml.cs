@@ -283,12 +283,12 @@ namespace TimesheetTracker
         }
 
         private System.Windows.Controls.WrapPanel WrapPanelUsersHasWorkingTime { set; get; }
-        private string Keywork { set; get; }
+        private string Keyword { set; get; }
         private System.Threading.Thread GetUsersHasWorkingTimeThread { set; get; }
         private async void HandledSearchTextBoxSignal(object sender, RoutedEventArgs e)
         {
             var _searchTextBox = (SearchTextBoxUC)e.Source;
-            Keywork = _searchTextBox.Keyword;
+            Keyword = _searchTextBox.Keyword;
             GetUsersHasWorkingTime(WrapPanelUsersHasWorkingTime);
 
             await Task.Delay(0);
@@ -331,9 +331,9 @@ namespace TimesheetTracker
                         _wrapPanel.Children.Clear();
                     });
 
-                    var safeKeyword = (Keywork ?? string.Empty).Replace("'", "''");
-                    var ConditionStrings = string.Format("where (u.[Firstname] like '%{0}%' or u.[Lastname] like '%{1}%') and u.[UserID] != {2}", safeKeyword, safeKeyword, CurrentUser.UserID);
-                    var dt = user.GetUsersHasWorkingTime(ConditionStrings, App.ConnectDB);
+                    var safeKeyword = (Keyword ?? string.Empty).Replace("'", "''");
+                    var condition = string.Format("where (u.[Firstname] like '%{0}%' or u.[Lastname] like '%{1}%') and u.[UserID] != {2}", safeKeyword, safeKeyword, CurrentUser.UserID);
+                    var dt = user.GetUsersHasWorkingTime(condition, App.ConnectDB);
                     if (dt != null)
                     {
                         foreach (DataRow row in dt.Rows)
@@ -374,12 +374,12 @@ namespace TimesheetTracker
             CopyWorkingTime(_user.UserID);
         }
 
-        private System.Threading.Thread CopytWorkingTimeThread { set; get; }
+        private System.Threading.Thread CopyWorkingTimeThread { set; get; }
         private async void CopyWorkingTime(int _userID)
         {
-            if (CopytWorkingTimeThread == null || !CopytWorkingTimeThread.IsAlive)
+            if (CopyWorkingTimeThread == null || !CopyWorkingTimeThread.IsAlive)
             {
-                CopytWorkingTimeThread = new System.Threading.Thread(() =>
+                CopyWorkingTimeThread = new System.Threading.Thread(() =>
                 {
                     for (int i = 0; i < WorkingTimes.Count; i++)
                     {
@@ -396,7 +396,7 @@ namespace TimesheetTracker
                         }
                     }
                 });
-                CopytWorkingTimeThread.Start();
+                CopyWorkingTimeThread.Start();
             }
 
             await Task.Delay(0);
