@@ -204,7 +204,7 @@ namespace TimesheetTracker
             {
                 EditWorkingTimePopup = new EditWorkingTimePopupUC();
                 EditWorkingTimePopup.Edit += HandledEditWorkingShiftSignal;
-                grdWorkingTime.Children.Add(EditWorkingTimePopup as UIElement);
+                grdWorkingTime.Children.Add(EditWorkingTimePopup);
             }
 
             EditWorkingTimePopup.CurrentWorkingTime = CurrentWorkingTime;
@@ -282,7 +282,7 @@ namespace TimesheetTracker
             return true;
         }
 
-        private System.Windows.Controls.WrapPanel WrapPanelUsersHasWorkingTime { set; get; }
+        private WrapPanel WrapPanelUsersHasWorkingTime { set; get; }
         private string Keyword { set; get; }
         private System.Threading.Thread GetUsersHasWorkingTimeThread { set; get; }
         private async void HandledSearchTextBoxSignal(object sender, RoutedEventArgs e)
@@ -306,7 +306,7 @@ namespace TimesheetTracker
                 var _contextMenu = _button.ContextMenu;
                 var _controlTemplate = _contextMenu.Template;
 
-                WrapPanelUsersHasWorkingTime = (System.Windows.Controls.WrapPanel)_controlTemplate.FindName("wpWorkingTime", _contextMenu);
+                WrapPanelUsersHasWorkingTime = (WrapPanel)_controlTemplate.FindName("wpWorkingTime", _contextMenu);
 
                 var btn = (Button)_controlTemplate.FindName("btnDefaultWorkingTime", _contextMenu);
                 btn.Click += UserItem_Click;
@@ -320,7 +320,7 @@ namespace TimesheetTracker
             btnCopyWorkScheduleFrom_Click(sender, null);
         }
 
-        private void GetUsersHasWorkingTime(System.Windows.Controls.WrapPanel _wrapPanel)
+        private void GetUsersHasWorkingTime(WrapPanel _wrapPanel)
         {
             if (GetUsersHasWorkingTimeThread == null || !GetUsersHasWorkingTimeThread.IsAlive)
             {
