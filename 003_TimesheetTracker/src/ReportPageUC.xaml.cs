@@ -95,9 +95,9 @@ namespace TimesheetTracker
         private async void ReportPage_Loaded(object sender, RoutedEventArgs e)
         {
             DateTime now = DateTime.Now.Date;
-            DateTime yesterday = now.AddDays(-30);
-            StartTimestamp = App.ConvertToUnixTimestamp(yesterday);
-            cldUCStart.tblSelectedDate.Text = $"{yesterday.ToString("MM/dd/yyyy")}";
+            DateTime thirtyDaysAgo = now.AddDays(-30);
+            StartTimestamp = App.ConvertToUnixTimestamp(thirtyDaysAgo);
+            cldUCStart.tblSelectedDate.Text = $"{thirtyDaysAgo.ToString("MM/dd/yyyy")}";
 
             DateTime today = DateTime.Now;
             EndTimestamp = App.ConvertToUnixTimestamp(today);
