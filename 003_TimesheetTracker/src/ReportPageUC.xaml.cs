@@ -97,11 +97,11 @@ namespace TimesheetTracker
             DateTime now = DateTime.Now.Date;
             DateTime thirtyDaysAgo = now.AddDays(-30);
             StartTimestamp = App.ConvertToUnixTimestamp(thirtyDaysAgo);
-            cldUCStart.tblSelectedDate.Text = $"{thirtyDaysAgo.ToString("MM/dd/yyyy")}";
+            cldUCStart.tblSelectedDate.Text = thirtyDaysAgo.ToString("MM/dd/yyyy");
 
             DateTime today = DateTime.Now;
             EndTimestamp = App.ConvertToUnixTimestamp(today);
-            cldUCEnd.tblSelectedDate.Text = $"{today.ToString("MM/dd/yyyy")}";
+            cldUCEnd.tblSelectedDate.Text = today.ToString("MM/dd/yyyy");
 
             GetDatas();
 
