@@ -138,23 +138,23 @@ namespace TimesheetTracker
                         string filterClocks = string.Format("where [Duration] > {0} and ([CheckInDate] >= {1} and [CheckInDate] <= {2}) and ([CheckOutDate] >= {3} and [CheckOutDate] <= {4})", 0, StartTimestamp, EndTimestamp, StartTimestamp, EndTimestamp);
                         string filterPayPeriods = string.Format("where pp.[DateExpired] >= {0} and pp.[DateExpired] <= {1}", StartTimestamp, EndTimestamp);
 
-                        DataTable dataTable1 = report.GetDatas(filterSearch, filterClocks, filterPayPeriods, App.ConnectDB);
-                        if (dataTable1 != null)
+                        DataTable dataTable = report.GetDatas(filterSearch, filterClocks, filterPayPeriods, App.ConnectDB);
+                        if (dataTable != null)
                         {
                             float totalSalary = 0;
-                            foreach (DataRow dataRow1 in dataTable1.Rows)
+                            foreach (DataRow dataRow in dataTable.Rows)
                             {
                                 RalreLor.Report _report = new RalreLor.Report()
                                 {
-                                    UserID = int.Parse(dataRow1["UserID"].ToString()),
-                                    Username = dataRow1["Username"].ToString(),
-                                    Code = dataRow1["Code"].ToString(),
-                                    FirstName = dataRow1["FirstName"].ToString(),
-                                    LastName = dataRow1["LastName"].ToString(),
-                                    GenderName = dataRow1["GenderName"].ToString(),
-                                    PayeeTypeName = dataRow1["PayeeTypeName"].ToString(),
-                                    Duration = int.Parse(dataRow1["Duration"].ToString()),
-                                    Salary = float.Parse(dataRow1["Salary"].ToString())
+                                    UserID = int.Parse(dataRow["UserID"].ToString()),
+                                    Username = dataRow["Username"].ToString(),
+                                    Code = dataRow["Code"].ToString(),
+                                    FirstName = dataRow["FirstName"].ToString(),
+                                    LastName = dataRow["LastName"].ToString(),
+                                    GenderName = dataRow["GenderName"].ToString(),
+                                    PayeeTypeName = dataRow["PayeeTypeName"].ToString(),
+                                    Duration = int.Parse(dataRow["Duration"].ToString()),
+                                    Salary = float.Parse(dataRow["Salary"].ToString())
                                 };
                                 totalSalary += _report.Salary;
                                 int checking = clock.GetForgotToClockOut(_report.UserID, StartTimestamp, EndTimestamp, App.ConnectDB);
@@ -253,21 +253,21 @@ namespace TimesheetTracker
 
                 string filterClocks = string.Format("where [Duration] > {0} and [UserID] = {1} and ([CheckInDate] >= {2} and [CheckInDate] <= {3}) and ([CheckOutDate] >= {4} and [CheckOutDate] <= {5})", 0, report.UserID, StartTimestamp, EndTimestamp, StartTimestamp, EndTimestamp);
 
-                DataTable dataTable1 = reportDetail.GetDatas(filterClocks, App.ConnectDB);
-                if (dataTable1 != null)
+                DataTable reportDetailTable = reportDetail.GetDatas(filterClocks, App.ConnectDB);
+                if (reportDetailTable != null)
                 {
-                    int No = 0;
-                    foreach (DataRow dataRow1 in dataTable1.Rows)
+                    int no = 0;
+                    foreach (DataRow dataRow in reportDetailTable.Rows)
                     {
                         RalreLor.ReportDetail _reportDetail = new RalreLor.ReportDetail()
                         {
-                            No = ++No,
-                            CheckInDate = double.Parse(dataRow1["CheckInDate"].ToString()),
-                            CheckOutDate = double.Parse(dataRow1["CheckOutDate"].ToString()),
-                            IsOvertime = bool.Parse(dataRow1["IsOvertime"].ToString()),
-                            Duration = int.Parse(dataRow1["Duration"].ToString()),
-                            HrsRate = double.Parse(dataRow1["HrsRate"].ToString()),
-                            Salary = float.Parse(dataRow1["Salary"].ToString())
+                            No = ++no,
+                            CheckInDate = double.Parse(dataRow["CheckInDate"].ToString()),
+                            CheckOutDate = double.Parse(dataRow["CheckOutDate"].ToString()),
+                            IsOvertime = bool.Parse(dataRow["IsOvertime"].ToString()),
+                            Duration = int.Parse(dataRow["Duration"].ToString()),
+                            HrsRate = double.Parse(dataRow["HrsRate"].ToString()),
+                            Salary = float.Parse(dataRow["Salary"].ToString())
                         };
                         totalSalaryDetail1 += _reportDetail.Salary;
 
@@ -277,19 +277,19 @@ namespace TimesheetTracker
 
                 string filterPayPeriods = string.Format("where pp.[UserID] = {0} and pp.[DateExpired] >= {1} and pp.[DateExpired] <= {2}", report.UserID, StartTimestamp, EndTimestamp);
 
-                DataTable dataTable2 = reportDetail.GetPayPeriodsDatas(filterPayPeriods, App.ConnectDB);
-                if (dataTable2 != null)
+                DataTable payPeriodsTable = reportDetail.GetPayPeriodsDatas(filterPayPeriods, App.ConnectDB);
+                if (payPeriodsTable != null)
                 {
-                    int No = 0;
-                    foreach (DataRow dataRow1 in dataTable2.Rows)
+                    int no = 0;
+                    foreach (DataRow dataRow in payPeriodsTable.Rows)
                     {
                         PayPeriods _payPeriods = new PayPeriods()
                         {
-                            No = ++No,
-                            DateExpired = double.Parse(dataRow1["DateExpired"].ToString()),
-                            AdjustedHour = float.Parse(dataRow1["AdjustedHour"].ToString()),
-                            AdjustedRate = float.Parse(dataRow1["AdjustedRate"].ToString()),
-                            Salary = float.Parse(dataRow1["Salary"].ToString())
+                            No = ++no,
+                            DateExpired = double.Parse(dataRow["DateExpired"].ToString()),
+                            AdjustedHour = float.Parse(dataRow["AdjustedHour"].ToString()),
+                            AdjustedRate = float.Parse(dataRow["AdjustedRate"].ToString()),
+                            Salary = float.Parse(dataRow["Salary"].ToString())
                         };
                         totalSalaryDetail2 += _payPeriods.Salary;
 
