@@ -283,12 +283,12 @@ namespace TimesheetTracker
             htmlBuilder.Append("<tr><td><table align='right' class='table2'>");
             htmlBuilder.Append($"<tr><th>{this.FindResource("no").ToString()}</th> <th class='th2'>{this.FindResource("date_expired").ToString()}</th> <th class='th2'>{this.FindResource("adjusted_hour").ToString()}</th> <th class='th2'>{this.FindResource("adjusted_rate").ToString()}</th> <th class='th2'>{this.FindResource("salary").ToString()}</th> </tr>");
             float payTotal = 0;
-            TimestampToDateConverter datetimeConverter = new TimestampToDateConverter();
+            TimestampToDateConverter dateConverter = new TimestampToDateConverter();
             foreach (var _payPeriods in payPeriodss)
             {
                 htmlBuilder.Append("<tr>");
                 htmlBuilder.Append($"<td>{_payPeriods.No}</td>");
-                htmlBuilder.Append($"<td class='td2 th2'>{datetimeConverter.Convert(_payPeriods.DateExpired, null, null, null)}</td>");
+                htmlBuilder.Append($"<td class='td2 th2'>{dateConverter.Convert(_payPeriods.DateExpired, null, null, null)}</td>");
                 htmlBuilder.Append($"<td class='td2 th2'>{durationToTimeConverter.Convert(_payPeriods.AdjustedHour, null, null, null)}</td>");
                 htmlBuilder.Append($"<td class='td2 th2'>{_payPeriods.AdjustedRate.ToString("N2")}</td>");
                 htmlBuilder.Append($"<td class='td2 th2'>{_payPeriods.Salary.ToString("N2")}</td>");
