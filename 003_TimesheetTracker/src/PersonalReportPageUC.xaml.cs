@@ -85,7 +85,7 @@ namespace TimesheetTracker
                         {
                             SetCurrentUserInfo(_currentUser.Rows[0]);
                         }
-                        var condition = $"where [Duration] > {0} and [UserID] = {App.UserID} and ([CheckInDate] >= {StartTimestamp} and [CheckInDate] <= {EndTimestamp}) and ([CheckOutDate] >= {StartTimestamp} and [CheckOutDate] <= {EndTimestamp})";
+                        var condition = $"where [Duration] > 0 and [UserID] = {App.UserID} and ([CheckInDate] >= {StartTimestamp} and [CheckInDate] <= {EndTimestamp}) and ([CheckOutDate] >= {StartTimestamp} and [CheckOutDate] <= {EndTimestamp})";
                         DataTable datas = reportDetail.GetDatas(condition, App.ConnectDB);
                         if (datas != null)
                         {
