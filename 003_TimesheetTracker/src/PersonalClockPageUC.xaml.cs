@@ -100,7 +100,7 @@ namespace TimesheetTracker
                         {
                             foreach (DataRow dr in dtClock.Rows)
                             {
-                                RalreLor.Clock clock = new RalreLor.Clock
+                                RalreLor.Clock _clock = new RalreLor.Clock
                                 {
                                     CheckID = int.Parse(dr["CheckID"].ToString()),
                                     UserID = int.Parse(dr["UserID"].ToString()),
@@ -117,18 +117,18 @@ namespace TimesheetTracker
                                     CheckOutNote = string.IsNullOrWhiteSpace(dr["CheckOutNote"].ToString()) ? "" : dr["CheckOutNote"].ToString(),
                                 };
 
-                                if (clock.CheckOutDate <= 0)
+                                if (_clock.CheckOutDate <= 0)
                                 {
-                                    clock.CheckOutSolidColorBrush = System.Windows.Application.Current.FindResource("redF94F4F") as SolidColorBrush;
-                                    clock.WorkingShift = System.Windows.Application.Current.FindResource("none").ToString();
+                                    _clock.CheckOutSolidColorBrush = System.Windows.Application.Current.FindResource("redF94F4F") as SolidColorBrush;
+                                    _clock.WorkingShift = System.Windows.Application.Current.FindResource("none").ToString();
                                 }
                                 else
                                 {
-                                    GetWorkingTime(clock);
+                                    GetWorkingTime(_clock);
                                 }
                                 this.Dispatcher.Invoke(new Action(() =>
                                 {
-                                    clocks.Add(clock);
+                                    clocks.Add(_clock);
                                     runTotal.Text = clocks.Count.ToString();
                                 }));
                             }
