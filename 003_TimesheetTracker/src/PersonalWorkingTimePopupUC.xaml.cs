@@ -204,7 +204,7 @@ namespace TimesheetTracker
             {
                 EditWorkingTimePopup = new EditWorkingTimePopupUC();
                 EditWorkingTimePopup.Edit += HandledEditWorkingShiftSignal;
-                grdWorkingTime.Children.Add(EditWorkingTimePopup as UIElement);
+                grdWorkingTime.Children.Add(EditWorkingTimePopup);
             }
 
             EditWorkingTimePopup.CurrentWorkingTime = CurrentWorkingTime;
@@ -282,13 +282,13 @@ namespace TimesheetTracker
             return true;
         }
 
-        private System.Windows.Controls.WrapPanel WrapPanelUsersHasWorkingTime { set; get; }
-        private string Keywork { set; get; }
+        private WrapPanel WrapPanelUsersHasWorkingTime { set; get; }
+        private string Keyword { set; get; }
         private System.Threading.Thread GetUsersHasWorkingTimeThread { set; get; }
         private async void HandledSearchTextBoxSignal(object sender, RoutedEventArgs e)
         {
             var _searchTextBox = (SearchTextBoxUC)e.Source;
-            Keywork = _searchTextBox.Keyword;
+            Keyword = _searchTextBox.Keyword;
             GetUsersHasWorkingTime(WrapPanelUsersHasWorkingTime);
 
             await Task.Delay(0);
@@ -306,7 +306,7 @@ namespace TimesheetTracker
                 var _contextMenu = _button.ContextMenu;
                 var _controlTemplate = _contextMenu.Template;
 
-                WrapPanelUsersHasWorkingTime = (System.Windows.Controls.WrapPanel)_controlTemplate.FindName("wpWorkingTime", _contextMenu);
+                WrapPanelUsersHasWorkingTime = (WrapPanel)_controlTemplate.FindName("wpWorkingTime", _contextMenu);
 
                 var btn = (Button)_controlTemplate.FindName("btnDefaultWorkingTime", _contextMenu);
                 btn.Click += UserItem_Click;
@@ -320,7 +320,7 @@ namespace TimesheetTracker
             btnCopyWorkScheduleFrom_Click(sender, null);
         }
 
-        private void GetUsersHasWorkingTime(System.Windows.Controls.WrapPanel _wrapPanel)
+        private void GetUsersHasWorkingTime(WrapPanel _wrapPanel)
         {
             if (GetUsersHasWorkingTimeThread == null || !GetUsersHasWorkingTimeThread.IsAlive)
             {
@@ -331,9 +331,9 @@ namespace TimesheetTracker
                         _wrapPanel.Children.Clear();
                     });
 
-                    var safeKeyword = (Keywork ?? string.Empty).Replace("'", "''");
-                    var ConditionStrings = string.Format("where (u.[Firstname] like '%{0}%' or u.[Lastname] like '%{1}%') and u.[UserID] != {2}", safeKeyword, safeKeyword, CurrentUser.UserID);
-                    var dt = user.GetUsersHasWorkingTime(ConditionStrings, App.ConnectDB);
+                    var safeKeyword = (Keyword ?? string.Empty).Replace("'", "''");
+                    var condition = string.Format("where (u.[Firstname] like '%{0}%' or u.[Lastname] like '%{1}%') and u.[UserID] != {2}", safeKeyword, safeKeyword, CurrentUser.UserID);
+                    var dt = user.GetUsersHasWorkingTime(condition, App.ConnectDB);
                     if (dt != null)
                     {
                         foreach (DataRow row in dt.Rows)
@@ -374,12 +374,12 @@ namespace TimesheetTracker
             CopyWorkingTime(_user.UserID);
         }
 
-        private System.Threading.Thread CopytWorkingTimeThread { set; get; }
+        private System.Threading.Thread CopyWorkingTimeThread { set; get; }
         private async void CopyWorkingTime(int _userID)
         {
-            if (CopytWorkingTimeThread == null || !CopytWorkingTimeThread.IsAlive)
+            if (CopyWorkingTimeThread == null || !CopyWorkingTimeThread.IsAlive)
             {
-                CopytWorkingTimeThread = new System.Threading.Thread(() =>
+                CopyWorkingTimeThread = new System.Threading.Thread(() =>
                 {
                     for (int i = 0; i < WorkingTimes.Count; i++)
                     {
@@ -396,7 +396,7 @@ namespace TimesheetTracker
                         }
                     }
                 });
-                CopytWorkingTimeThread.Start();
+                CopyWorkingTimeThread.Start();
             }
 
             await Task.Delay(0);
