@@ -16,16 +16,16 @@ namespace TimesheetTracker.Class
         /// Two 32-bit ints in x, y order, matching the layout that ClientToScreen fills through its
         /// ref parameter.
         /// </summary>
-        public struct Poin
+        public struct Point
         {
             public int x;
             public int y;
-            public Poin(int _x, int _y) { x = _x; y = _y; }
+            public Point(int _x, int _y) { x = _x; y = _y; }
             /// <summary>
             /// Convert.ToInt32 rounds to the nearest integer with halves going to even, so 10.5
             /// becomes 10 and 11.5 becomes 12.
             /// </summary>
-            public Poin(System.Windows.Point _poin) { x = Convert.ToInt32(_poin.X); y = Convert.ToInt32(_poin.Y); }
+            public Point(System.Windows.Point _point) { x = Convert.ToInt32(_point.X); y = Convert.ToInt32(_point.Y); }
         }
 
         /// <summary> moves an external hwnd by given distance, example applied in this preoject: moving the browser control overlay window to sit exactly on top of the WPF control that is the WebBrowserContainer instance </summary>
@@ -34,6 +34,6 @@ namespace TimesheetTracker.Class
 
         /// <summary> when working with different dpi settings and different rendering methods (wpf if you will) this function allows us to get the compensated location for where our control is, remember, win32 calculates based on 96dpi, so if we are on anything else, we need this normalized in wpf</summary>
         [System.Runtime.InteropServices.DllImport("user32.dll")]
-        internal static extern bool ClientToScreen(IntPtr _hmnd, ref Win32.Poin _point);
+        internal static extern bool ClientToScreen(IntPtr _hwnd, ref Win32.Point _point);
     }
 }
