@@ -2,8 +2,6 @@
  * Declares two user32 functions and the point structure they share, called from managed code to
  * position a native window over a WPF element.
  */
-using System;
-
 namespace TimesheetTracker.Class
 {
     using System;
@@ -29,11 +27,11 @@ namespace TimesheetTracker.Class
         }
 
         /// <summary> moves an external hwnd by given distance, example applied in this preoject: moving the browser control overlay window to sit exactly on top of the WPF control that is the WebBrowserContainer instance </summary>
-        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        [DllImport("user32.dll")]
         internal static extern bool MoveWindow(IntPtr _hwnd, int _x, int _y, int _width, int _height, bool repaint);
 
         /// <summary> when working with different dpi settings and different rendering methods (wpf if you will) this function allows us to get the compensated location for where our control is, remember, win32 calculates based on 96dpi, so if we are on anything else, we need this normalized in wpf</summary>
-        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        [DllImport("user32.dll")]
         internal static extern bool ClientToScreen(IntPtr _hwnd, ref Win32.Point _point);
     }
 }
