@@ -35,8 +35,7 @@ namespace TimesheetTracker
             }
             else
             {
-                var _bitmapImage = new BitmapImage(new System.Uri(App.AvatarDefault, System.UriKind.Absolute));
-                return _bitmapImage;
+                return new BitmapImage(new System.Uri(App.AvatarDefault, System.UriKind.Absolute));
             }
         }
         #endregion
