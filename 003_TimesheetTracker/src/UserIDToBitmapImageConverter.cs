@@ -12,8 +12,8 @@ namespace TimesheetTracker
         #region UserIDToBitmapImageConverter - Convert
         public object Convert(object value, System.Type targetType, object parameter, CultureInfo culture)
         {
-            string _url = value.ToString();
-            string _filePath = string.Format("{0}/{1}.png", App.AvatarDirectory, _url);
+            string _avatarName = value.ToString();
+            string _filePath = string.Format("{0}/{1}.png", App.AvatarDirectory, _avatarName);
             if (File.Exists(_filePath))
             {
                 BitmapImage _bitmap = new BitmapImage();
