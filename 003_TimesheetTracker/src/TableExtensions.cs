@@ -222,8 +222,6 @@ namespace TimesheetTracker
                 //Map table name for worksheet
                 workSheet.Name = _dataTable.TableName;
 
-                new TimestampToDateConverter();
-
                 // column headings
                 for (var i = 0; i < _dataTable.Columns.Count; i++)
                 {
