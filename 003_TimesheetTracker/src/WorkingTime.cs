@@ -112,12 +112,12 @@ namespace TimesheetTracker
                         }
                     };
 
-                    // Creates the second column grid
-                    Grid SecondColumnGrid = new Grid();
-                    SecondColumnGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
-                    SecondColumnGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
-                    _MainGrid.Children.Add(SecondColumnGrid);
-                    Grid.SetColumn(SecondColumnGrid, 4);
+                    // Creates the AM/PM grid
+                    Grid AMPMGrid = new Grid();
+                    AMPMGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
+                    AMPMGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(1, GridUnitType.Star) });
+                    _MainGrid.Children.Add(AMPMGrid);
+                    Grid.SetColumn(AMPMGrid, 4);
 
                     // Creates the AM radio button
                     Button AMRadioButton = new Button()
@@ -132,7 +132,7 @@ namespace TimesheetTracker
                             IsAMSelected = true;
                         }
                     };
-                    SecondColumnGrid.Children.Add(AMRadioButton);
+                    AMPMGrid.Children.Add(AMRadioButton);
 
                     // Creates the PM radio button
                     Button PMRadioButton = new Button()
@@ -148,7 +148,7 @@ namespace TimesheetTracker
                             IsAMSelected = false;
                         }
                     };
-                    SecondColumnGrid.Children.Add(PMRadioButton);
+                    AMPMGrid.Children.Add(PMRadioButton);
                 }
             }
         }
