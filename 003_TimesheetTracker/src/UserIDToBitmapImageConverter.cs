@@ -12,8 +12,8 @@ namespace TimesheetTracker
         #region UserIDToBitmapImageConverter - Convert
         public object Convert(object value, System.Type targetType, object parameter, CultureInfo culture)
         {
-            string _url = value.ToString();
-            string _filePath = string.Format("{0}/{1}.png", App.AvatarDirectory, _url);
+            string _avatarName = value.ToString();
+            string _filePath = string.Format("{0}/{1}.png", App.AvatarDirectory, _avatarName);
             if (File.Exists(_filePath))
             {
                 BitmapImage _bitmap = new BitmapImage();
@@ -35,8 +35,7 @@ namespace TimesheetTracker
             }
             else
             {
-                var _bitmapImage = new BitmapImage(new System.Uri(App.AvatarDefault, System.UriKind.Absolute));
-                return _bitmapImage;
+                return new BitmapImage(new System.Uri(App.AvatarDefault, System.UriKind.Absolute));
             }
         }
         #endregion
