@@ -1,7 +1,7 @@
 /*
  * Turns two DataTables set by the caller into the report screen: clock entries with their pay,
  * pay-period adjustments, subtotals for each and a grand total. tblClockDetail and tbPayPeriods
- * must be set before GetCLockData runs. That method builds entity lists on a background thread and
+ * must be set before GetClockData runs. That method builds entity lists on a background thread and
  * hands them, with the total text, to the bound lists through the Dispatcher. The lists are bound
  * once in the constructor, so they are cleared and refilled on the UI thread, never replaced.
  * Layout code keeps the total labels under the pay columns, and the export link writes both tables
@@ -69,7 +69,7 @@ namespace TimesheetTracker.Report
             grdTotal.Margin = new Thickness(0, 0, (lvReportDetail.RenderSize.Width - totalOrderDetailWidth), 0);
         }
 
-        public void GetCLockData(string condition)
+        public void GetClockData(string condition)
         {
             // A new load starts only when no worker exists or the last one is neither running nor
             // blocked; a call made while one is busy is dropped, not queued.

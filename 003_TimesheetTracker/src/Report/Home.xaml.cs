@@ -2,7 +2,7 @@
  * Shows clocked minutes and salary per employee for a chosen date range and payee type, with name
  * search and a drill-down to a per-user detail view. The payee-type combo and the date pickers
  * requery the clock business layer into tblClock. A search only re-filters that cached table with
- * a DataTable.Select expression. GetCLockData builds the rows on a worker thread, then uses the
+ * a DataTable.Select expression. GetClockData builds the rows on a worker thread, then uses the
  * dispatcher to put them in list_clock, refresh the list view and place the salary total.
  * Double-clicking a row fills the shared detail report with that user's clock rows and pay
  * periods, then switches the main window to it.
@@ -26,7 +26,7 @@ namespace TimesheetTracker.Report
     public partial class Home : UserControl
     {
         /// <summary>
-        /// The last worker started by GetCLockData; its state decides whether a new load may start.
+        /// The last worker started by GetClockData; its state decides whether a new load may start.
         /// </summary>
         Thread getdata_thread;
         /// <summary>
@@ -108,7 +108,7 @@ namespace TimesheetTracker.Report
             });
 
             // An empty filter makes DataTable.Select return all rows.
-            GetCLockData("");
+            GetClockData("");
         }
 
         /// <summary>
@@ -117,7 +117,7 @@ namespace TimesheetTracker.Report
         /// Otherwise the call waits on its own thread for that worker to end and is then made again,
         /// so a newer table or search is shown, not dropped.
         /// </summary>
-        private void GetCLockData(string condition)
+        private void GetClockData(string condition)
         {
             if (getdata_thread == null || getdata_thread.ThreadState != System.Threading.ThreadState.WaitSleepJoin &&
                 getdata_thread.ThreadState != System.Threading.ThreadState.Running)
@@ -188,7 +188,7 @@ namespace TimesheetTracker.Report
                 new Thread(() =>
                 {
                     running.Join();
-                    this.Dispatcher.Invoke(new Action(() => GetCLockData(condition)));
+                    this.Dispatcher.Invoke(new Action(() => GetClockData(condition)));
                 }).Start();
             }
         }
@@ -251,7 +251,7 @@ namespace TimesheetTracker.Report
         /// </summary>
         private void btnSearch_Click(object sender, RoutedEventArgs e)
         {
-            GetCLockData("[Firstname] like '%" + EscapeLikeValue(txbSearch.Text.Trim()) + "%' or [Lastname] like '%" + EscapeLikeValue(txbSearch.Text.Trim()) + "%' or [Username] like '%" + EscapeLikeValue(txbSearch.Text.Trim()) + "%'");
+            GetClockData("[Firstname] like '%" + EscapeLikeValue(txbSearch.Text.Trim()) + "%' or [Lastname] like '%" + EscapeLikeValue(txbSearch.Text.Trim()) + "%' or [Username] like '%" + EscapeLikeValue(txbSearch.Text.Trim()) + "%'");
         }
 
         private void txbSearch_KeyDown(object sender, KeyEventArgs e)
@@ -321,7 +321,7 @@ namespace TimesheetTracker.Report
                 Static.detailReport.tbPayPeriods = bus_payperiod.GetData("where p.[DateExpired] >= '" + ec_clock_detail.StartDate + "' and p.[DateExpired] <= '" + ec_clock_detail.EndDate
                                                  + "' and p.[UserID] = " + ec_clock_detail.UserID + " order by p.[PayPeriodID];");
                 // The detail data must be set before the detail view builds its list and is shown.
-                Static.detailReport.GetCLockData("");
+                Static.detailReport.GetClockData("");
                 Static.mainWindow.ContentTransition.ShowContent(Static.detailReport);
             }
             catch (Exception ex)

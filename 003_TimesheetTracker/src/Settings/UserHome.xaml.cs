@@ -63,7 +63,7 @@ namespace TimesheetTracker.Settings
                 string whereClause = $"where p.[DateExpired] >= '{clock.StartDate}' and p.[DateExpired] <= '{clock.EndDate}' and p.[UserID] = {clock.UserID};";
                 Static.detailReport.tbPayPeriods = bus_payperiod.GetData(whereClause);
 
-                Static.detailReport.GetCLockData("");
+                Static.detailReport.GetClockData("");
 
                 Static.mainWindow.ContentTransition.ShowContent(Static.detailReport);
             }
