@@ -60,8 +60,8 @@ namespace TimesheetTracker.Backups
         {
             try
             {
-                string url = ((System.Windows.Forms.WebBrowser)sender).DocumentTitle.ToLower();
-                if (url.IndexOf("denied error=access_denied") > -1)
+                string title = ((System.Windows.Forms.WebBrowser)sender).DocumentTitle.ToLower();
+                if (title.IndexOf("denied error=access_denied") > -1)
                 {
                     if (File.Exists(Class.Static.roaming_folder + "\\" + Class.Static.store_folder + "\\" + Class.Static.tokenUser_file))
                     {
@@ -69,7 +69,7 @@ namespace TimesheetTracker.Backups
                     }
                     this.DialogResult = false;
                 }
-                else if (url.IndexOf("success code=") > -1)
+                else if (title.IndexOf("success code=") > -1)
                 {
                     string html = ((System.Windows.Forms.WebBrowser)sender).DocumentText;
                     this.webBrowser.Visible = false;
@@ -78,19 +78,19 @@ namespace TimesheetTracker.Backups
                     string code = this.webBrowser.DocumentTitle.Replace("Success code=", "");
 
                     var index = html.IndexOf("id=gbi4m1>");
-                    var startIndex = index == -1 ? -1 : html.IndexOf("<", index);
+                    var endIndex = index == -1 ? -1 : html.IndexOf("<", index);
                     // The length is the gap between the marker's start and the next '<', minus the
                     // marker's 10 characters: a marker at 100 and a '<' at 120 give the 10
                     // characters from 110. If the marker or the '<' after it is absent, the account
                     // is left empty.
-                    var account = startIndex == -1 ? "" : html.Substring(index + "id=gbi4m1>".Length, startIndex - index - 10);
+                    var account = endIndex == -1 ? "" : html.Substring(index + "id=gbi4m1>".Length, endIndex - index - 10);
                     // Without an '@' the first marker did not yield an address, so a second marker
                     // of 12 characters is tried the same way.
                     if (account.IndexOf("@") == -1)
                     {
                         index = html.IndexOf("class=gbps2>");
-                        startIndex = index == -1 ? -1 : html.IndexOf("<", index);
-                        account = startIndex == -1 ? "" : html.Substring(index + "class=gbps2>".Length, startIndex - index - 12);
+                        endIndex = index == -1 ? -1 : html.IndexOf("<", index);
+                        account = endIndex == -1 ? "" : html.Substring(index + "class=gbps2>".Length, endIndex - index - 12);
                     }
                     Settings.Default.StoreAccount = account;
                     Settings.Default.Save();
