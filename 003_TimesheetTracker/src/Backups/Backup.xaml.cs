@@ -135,15 +135,15 @@ namespace TimesheetTracker.Backups {
                             // Upload() runs synchronously on this worker. A failed upload is
                             // reported in its result, not thrown, so it is thrown here for the
                             // catch below; success is judged afterwards from ResponseBody.
-                            FilesResource.InsertMediaUpload insertr = service.Files.Insert(body, fsSource, "application/octet-stream");
-                            IUploadProgress progress = insertr.Upload();
+                            FilesResource.InsertMediaUpload insertRequest = service.Files.Insert(body, fsSource, "application/octet-stream");
+                            IUploadProgress progress = insertRequest.Upload();
                             fsSource.Dispose();
                             if (progress.Status == UploadStatus.Failed) { throw progress.Exception; }
 
                             // ResponseBody is set when the server returned the created file's
                             // metadata. Only then is the success message shown, canClose raised
                             // and the window closed.
-                            if (insertr.ResponseBody != null) {
+                            if (insertRequest.ResponseBody != null) {
                                 this.Dispatcher.Invoke(() => {
                                     stpWaiting.Visibility = Visibility.Hidden;
                                     tblConfirm.Visibility = Visibility.Visible;

@@ -143,24 +143,24 @@ namespace TimesheetTracker.Backups
                         // ClientFolderID, then a folder titled
                         // Static.timesheet_tracker_backup_folder, then a newly created folder.
                         // Trashed items are left out of the listing, and Drive returns it a page at a
-                        // time, so each further page is added to Flist.Items.
+                        // time, so each further page is added to fileList.Items.
                         isFolderExist = false;
                         FilesResource.ListRequest listRequest = driveService.Files.List();
                         listRequest.Q = "trashed = false";
-                        Google.Apis.Drive.v2.Data.FileList Flist = listRequest.Execute();
-                        Google.Apis.Drive.v2.Data.FileList page = Flist;
+                        Google.Apis.Drive.v2.Data.FileList fileList = listRequest.Execute();
+                        Google.Apis.Drive.v2.Data.FileList page = fileList;
                         while (!String.IsNullOrEmpty(page.NextPageToken))
                         {
                             listRequest.PageToken = page.NextPageToken;
                             page = listRequest.Execute();
                             foreach (Google.Apis.Drive.v2.Data.File item in page.Items)
                             {
-                                Flist.Items.Add(item);
+                                fileList.Items.Add(item);
                             }
                         }
                         if (!String.IsNullOrWhiteSpace(Properties.Settings.Default.ClientFolderID))
                         {
-                            foreach (Google.Apis.Drive.v2.Data.File file in Flist.Items)
+                            foreach (Google.Apis.Drive.v2.Data.File file in fileList.Items)
                             {
                                 // A match needs the saved ID, the Drive folder MIME type and a
                                 // folder not explicitly trashed; an item with that ID but another
@@ -174,7 +174,7 @@ namespace TimesheetTracker.Backups
                         }
                         if (!isFolderExist)//Nếu server ko có id folder hoặc ko phải là folder trong drive thì kiểm tra xem có tên folder như tên gợi ý
                         {
-                            foreach (Google.Apis.Drive.v2.Data.File file in Flist.Items)
+                            foreach (Google.Apis.Drive.v2.Data.File file in fileList.Items)
                             {
                                 // If several folders share the title, the first one in the listing
                                 // is adopted and its ID is saved for later loads.
@@ -194,11 +194,11 @@ namespace TimesheetTracker.Backups
                             file.MimeType = "application/vnd.google-apps.folder";
                             // The new folder is inserted with no parent set, and the ID it returns
                             // is saved for later loads.
-                            Google.Apis.Drive.v2.Data.File folderCmd = driveService.Files.Insert(file).Execute();
-                            if (folderCmd != null)
+                            Google.Apis.Drive.v2.Data.File createdFolder = driveService.Files.Insert(file).Execute();
+                            if (createdFolder != null)
                             {
                                 isFolderExist = true;
-                                Properties.Settings.Default.ClientFolderID = folderCmd.Id;
+                                Properties.Settings.Default.ClientFolderID = createdFolder.Id;
                                 Properties.Settings.Default.Save();
                             }
                         }
@@ -206,7 +206,7 @@ namespace TimesheetTracker.Backups
                         int idx = 0;
                         // Rows come from the listing fetched before any folder was created, so a
                         // folder created in this run shows no rows until the next load.
-                        foreach (Google.Apis.Drive.v2.Data.File file in Flist.Items)
+                        foreach (Google.Apis.Drive.v2.Data.File file in fileList.Items)
                         {
                             // Only items whose first parent is the backup folder and whose size is
                             // above zero are listed; folders carry no FileSize, so they fail the
