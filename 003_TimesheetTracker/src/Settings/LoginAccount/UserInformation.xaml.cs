@@ -17,7 +17,7 @@ namespace TimesheetTracker.Settings.LoginAccount
     /// </summary>
     public partial class UserInformation : UserControl
     {
-        TC_Bus.Bus_User buser_user = new TC_Bus.Bus_User();
+        TC_Bus.Bus_User bus_user = new TC_Bus.Bus_User();
         DataTable dtUser;
 
         public UserInformation()
@@ -28,7 +28,7 @@ namespace TimesheetTracker.Settings.LoginAccount
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
             // dtUser is kept as a field because hplChangePassWord_Click later reads row 0 from it.
-            dtUser = buser_user.GetData("where [UserID] = " + Class.Static.userID);
+            dtUser = bus_user.GetData("where [UserID] = " + Class.Static.userID);
             if (dtUser.Rows.Count == 1)
             {
                 // The image path is relative, so it resolves against the process's current
