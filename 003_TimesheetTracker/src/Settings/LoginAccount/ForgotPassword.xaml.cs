@@ -23,7 +23,7 @@ namespace TimesheetTracker.Settings.LoginAccount
             txbAnswer.Text = "";
         }
 
-        private bool CheckDatataInput()
+        private bool CheckDataInput()
         {
             if (txbQuestion.Text.Trim() == "")
             {
@@ -42,7 +42,7 @@ namespace TimesheetTracker.Settings.LoginAccount
 
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
-            if (CheckDatataInput())
+            if (CheckDataInput())
             {
                 var oManager = new TC_Entity.EC_Manager
                 {

@@ -24,7 +24,7 @@ namespace TimesheetTracker.Settings.LoginAccount
             tblNotification.Text = "";
         }
 
-        private bool CheckDatataInput()
+        private bool CheckDataInput()
         {
             if (string.IsNullOrWhiteSpace(txbUsername.Text))
             {
@@ -45,7 +45,7 @@ namespace TimesheetTracker.Settings.LoginAccount
         {
             try
             {
-                if (CheckDatataInput())
+                if (CheckDataInput())
                 {
                     string condition = "where [Username] = '" + txbUsername.Text.Trim().ToLower().Replace("'", "''") + "' and [Password] = '" + Static.MD5Hash(pwbPassword.Password.Trim()) + "';";
 
