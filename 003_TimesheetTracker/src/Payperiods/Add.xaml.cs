@@ -227,7 +227,7 @@ namespace TimesheetTracker.Payperiods
         private void txbSearch_KeyDown(object sender, KeyEventArgs e)
         {
             // Enter in the search box runs the search.
-            if (e.Key.ToString().ToLower() == "return".ToLower())
+            if (e.Key.ToString().ToLower() == "return")
             {
                 btnSearch_Click(null, null);
             }                

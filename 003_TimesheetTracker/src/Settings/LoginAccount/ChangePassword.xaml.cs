@@ -104,7 +104,7 @@ namespace TimesheetTracker.Settings.LoginAccount
 
         private void pwbChangePassword_KeyDown(object sender, KeyEventArgs e)
         {
-            if (e.Key.ToString().ToString().ToLower() == "return")
+            if (e.Key.ToString().ToLower() == "return")
             {
                 btnOk_Click(null, null);
             }
