@@ -51,18 +51,18 @@ namespace TimesheetTracker.User
                 {
                     try
                     {
-                        foreach (DataRow i in bus_location.GetData("").Rows)
+                        foreach (DataRow row in bus_location.GetData("").Rows)
                         {
-                            list_location.Add(new EC_Location { LocationID = Convert.ToInt32(i["LocationID"].ToString()), Location = i["Location"].ToString() });
+                            list_location.Add(new EC_Location { LocationID = Convert.ToInt32(row["LocationID"].ToString()), Location = row["Location"].ToString() });
                         }
                         this.Dispatcher.Invoke(() => {
                             cboLocation.Items.Refresh();
                             if (list_location.Count > 0)
                                 cboLocation.SelectedIndex = 0;
                         });
-                        foreach (DataRow i in bus_payeetype.GetData("").Rows)
+                        foreach (DataRow row in bus_payeetype.GetData("").Rows)
                         {
-                            list_payeetype.Add(new EC_PayeeType { PayeeTypeID = Convert.ToInt32(i["PayeeTypeID"].ToString()), PayeeType = i["PayeeType"].ToString() });
+                            list_payeetype.Add(new EC_PayeeType { PayeeTypeID = Convert.ToInt32(row["PayeeTypeID"].ToString()), PayeeType = row["PayeeType"].ToString() });
                         }
                         this.Dispatcher.Invoke(() => {
                             cboPayeeType.Items.Refresh();
@@ -70,9 +70,9 @@ namespace TimesheetTracker.User
                                 cboPayeeType.SelectedIndex = 0;
                         });
 
-                        foreach (DataRow i in bus_gender.GetData("").Rows)
+                        foreach (DataRow row in bus_gender.GetData("").Rows)
                         {
-                            list_gender.Add(new EC_Gender { GenderID = Convert.ToInt32(i["GenderID"].ToString()), Gender = this.Dispatcher.Invoke(() => FindResource(i["Gender"].ToString()).ToString()) });
+                            list_gender.Add(new EC_Gender { GenderID = Convert.ToInt32(row["GenderID"].ToString()), Gender = this.Dispatcher.Invoke(() => FindResource(row["Gender"].ToString()).ToString()) });
                         }
                         this.Dispatcher.Invoke(() => {
                             cboGender.Items.Refresh();
