@@ -44,7 +44,7 @@ namespace TimesheetTracker.Report
         /// Sum of the six column widths from Clock In to Salary, measured once on Loaded and reused
         /// by grdMain_SizeChanged.
         /// </summary>
-        double totalOrderDetailWidth;
+        double totalColumnsWidth;
 
         /// <summary>
         /// Running sums built by the worker thread; the grand total is their sum.
@@ -61,12 +61,12 @@ namespace TimesheetTracker.Report
         }
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            totalOrderDetailWidth = gvcClockIn.ActualWidth + gvcClockOut.ActualWidth + gvcOvertime.ActualWidth + gvcMinute.ActualWidth + gvcRate.ActualWidth + gvcSalary.ActualWidth;
+            totalColumnsWidth = gvcClockIn.ActualWidth + gvcClockOut.ActualWidth + gvcOvertime.ActualWidth + gvcMinute.ActualWidth + gvcRate.ActualWidth + gvcSalary.ActualWidth;
             // A right-aligned label whose right margin is the list width minus the summed widths
             // ends that summed width from the left, roughly under Salary; e.g. a 900-wide list
             // with 600 of columns gets a right margin of 300.
-            tblRdTotalSalaries.Margin = new Thickness(0, 0, (lvReportDetail.RenderSize.Width - totalOrderDetailWidth), 0);
-            grdTotal.Margin = new Thickness(0, 0, (lvReportDetail.RenderSize.Width - totalOrderDetailWidth), 0);
+            tblRdTotalSalaries.Margin = new Thickness(0, 0, (lvReportDetail.RenderSize.Width - totalColumnsWidth), 0);
+            grdTotal.Margin = new Thickness(0, 0, (lvReportDetail.RenderSize.Width - totalColumnsWidth), 0);
         }
 
         public void GetClockData(string condition)
@@ -192,8 +192,8 @@ namespace TimesheetTracker.Report
         {
             // Reuses the width sum taken on Loaded, so column resizing after load is not
             // reflected.
-            tblRdTotalSalaries.Margin = new Thickness(0, 0, (lvReportDetail.RenderSize.Width - totalOrderDetailWidth), 0);
-            grdTotal.Margin = new Thickness(0, 0, (lvReportDetail.RenderSize.Width - totalOrderDetailWidth), 0);
+            tblRdTotalSalaries.Margin = new Thickness(0, 0, (lvReportDetail.RenderSize.Width - totalColumnsWidth), 0);
+            grdTotal.Margin = new Thickness(0, 0, (lvReportDetail.RenderSize.Width - totalColumnsWidth), 0);
         }
 
         private void grdMainPayPeriods_SizeChanged(object sender, SizeChangedEventArgs e)
