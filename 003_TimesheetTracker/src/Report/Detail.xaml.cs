@@ -108,7 +108,7 @@ namespace TimesheetTracker.Report
                             {
                                 // Seconds become minutes to one decimal, e.g. 125 seconds gives
                                 // 2.0833, shown as 2.1.
-                                ec.Minute = (float)Math.Round(((float)ec.TotalSecond / (float)60), 1);
+                                ec.Minute = (float)Math.Round(((float)ec.TotalSecond / 60), 1);
                                 // Pay comes from the stored Salary column, not from Minute times
                                 // the rate.
                                 ec.Salary = (float)Convert.ToDouble(rd["Salary"].ToString());
