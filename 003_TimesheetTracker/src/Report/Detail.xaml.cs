@@ -1,7 +1,7 @@
 /*
  * Turns two DataTables set by the caller into the report screen: clock entries with their pay,
  * pay-period adjustments, subtotals for each and a grand total. tblClockDetail and tbPayPeriods
- * must be set before GetCLockData runs. That method builds entity lists on a background thread and
+ * must be set before GetClockData runs. That method builds entity lists on a background thread and
  * hands them, with the total text, to the bound lists through the Dispatcher. The lists are bound
  * once in the constructor, so they are cleared and refilled on the UI thread, never replaced.
  * Layout code keeps the total labels under the pay columns, and the export link writes both tables
@@ -44,7 +44,7 @@ namespace TimesheetTracker.Report
         /// Sum of the six column widths from Clock In to Salary, measured once on Loaded and reused
         /// by grdMain_SizeChanged.
         /// </summary>
-        double totalOrderDetailWidth;
+        double totalColumnsWidth;
 
         /// <summary>
         /// Running sums built by the worker thread; the grand total is their sum.
@@ -61,15 +61,15 @@ namespace TimesheetTracker.Report
         }
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            totalOrderDetailWidth = gvcClockIn.ActualWidth + gvcClockOut.ActualWidth + gvcOvertime.ActualWidth + gvcMinute.ActualWidth + gvcRate.ActualWidth + gvcSalary.ActualWidth;
+            totalColumnsWidth = gvcClockIn.ActualWidth + gvcClockOut.ActualWidth + gvcOvertime.ActualWidth + gvcMinute.ActualWidth + gvcRate.ActualWidth + gvcSalary.ActualWidth;
             // A right-aligned label whose right margin is the list width minus the summed widths
             // ends that summed width from the left, roughly under Salary; e.g. a 900-wide list
             // with 600 of columns gets a right margin of 300.
-            tblRdTotalSalaries.Margin = new Thickness(0, 0, (lvReportDetail.RenderSize.Width - totalOrderDetailWidth), 0);
-            grdTotal.Margin = new Thickness(0, 0, (lvReportDetail.RenderSize.Width - totalOrderDetailWidth), 0);
+            tblRdTotalSalaries.Margin = new Thickness(0, 0, (lvReportDetail.RenderSize.Width - totalColumnsWidth), 0);
+            grdTotal.Margin = new Thickness(0, 0, (lvReportDetail.RenderSize.Width - totalColumnsWidth), 0);
         }
 
-        public void GetCLockData(string condition)
+        public void GetClockData(string condition)
         {
             // A new load starts only when no worker exists or the last one is neither running nor
             // blocked; a call made while one is busy is dropped, not queued.
@@ -108,7 +108,7 @@ namespace TimesheetTracker.Report
                             {
                                 // Seconds become minutes to one decimal, e.g. 125 seconds gives
                                 // 2.0833, shown as 2.1.
-                                ec.Minute = (float)Math.Round(((float)ec.TotalSecond / (float)60), 1);
+                                ec.Minute = (float)Math.Round(((float)ec.TotalSecond / 60), 1);
                                 // Pay comes from the stored Salary column, not from Minute times
                                 // the rate.
                                 ec.Salary = (float)Convert.ToDouble(rd["Salary"].ToString());
@@ -192,8 +192,8 @@ namespace TimesheetTracker.Report
         {
             // Reuses the width sum taken on Loaded, so column resizing after load is not
             // reflected.
-            tblRdTotalSalaries.Margin = new Thickness(0, 0, (lvReportDetail.RenderSize.Width - totalOrderDetailWidth), 0);
-            grdTotal.Margin = new Thickness(0, 0, (lvReportDetail.RenderSize.Width - totalOrderDetailWidth), 0);
+            tblRdTotalSalaries.Margin = new Thickness(0, 0, (lvReportDetail.RenderSize.Width - totalColumnsWidth), 0);
+            grdTotal.Margin = new Thickness(0, 0, (lvReportDetail.RenderSize.Width - totalColumnsWidth), 0);
         }
 
         private void grdMainPayPeriods_SizeChanged(object sender, SizeChangedEventArgs e)
