@@ -54,7 +54,7 @@ namespace TimesheetTracker
                 Manager.FirstName = row["FirstName"].ToString();
                 Manager.LastName = row["LastName"].ToString();
                 Manager.Birthday = Convert.ToDouble(row["Birthday"].ToString());
-                cldUCBirthday.SelectedDateTime = App.ConvertFromUnitTimestamp(Manager.Birthday);
+                cldUCBirthday.SelectedDateTime = App.ConvertFromUnixTimestamp(Manager.Birthday);
                 cldUCBirthday.tblSelectedDate.Text = cldUCBirthday.SelectedDateTime.ToString("MM/dd/yyyy");
                 Manager.GenderID = Convert.ToInt32(row["GenderID"].ToString());
                 Manager.GenderName = row["GenderName"].ToString();

@@ -239,7 +239,7 @@ namespace TimesheetTracker
         /// <summary>
         /// The local time of a Unix timestamp.
         /// </summary>
-        public static DateTime ConvertFromUnitTimestamp(double _timestamp)
+        public static DateTime ConvertFromUnixTimestamp(double _timestamp)
         {
             return DateTime.UnixEpoch.AddSeconds(_timestamp).ToLocalTime();
         }

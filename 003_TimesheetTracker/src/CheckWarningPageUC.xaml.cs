@@ -128,7 +128,7 @@ namespace TimesheetTracker
                                 if (isCheckin)
                                 {
                                     double currentTimestamp = double.Parse(row["CheckInDate"].ToString());
-                                    DateTime checkinTime = App.ConvertFromUnitTimestamp(currentTimestamp);
+                                    DateTime checkinTime = App.ConvertFromUnixTimestamp(currentTimestamp);
                                     currentTime = checkinTime.Hour * 3600 + checkinTime.Minute * 60 + checkinTime.Second;
 
                                     int openTime = int.Parse(row["OpenTime"].ToString());
@@ -138,7 +138,7 @@ namespace TimesheetTracker
                                 else
                                 {
                                     double currentTimestamp = double.Parse(row["CheckOutDate"].ToString());
-                                    DateTime checkoutTime = App.ConvertFromUnitTimestamp(currentTimestamp);
+                                    DateTime checkoutTime = App.ConvertFromUnixTimestamp(currentTimestamp);
                                     currentTime = checkoutTime.Hour * 3600 + checkoutTime.Minute * 60 + checkoutTime.Second;
 
                                     int closeTime = int.Parse(row["CloseTime"].ToString());

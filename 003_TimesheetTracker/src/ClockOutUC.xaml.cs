@@ -41,7 +41,7 @@ namespace TimesheetTracker
         {
             if (Clock != null)
             {
-                DateTime clockInDate = App.ConvertFromUnitTimestamp(Clock.CheckInDate);
+                DateTime clockInDate = App.ConvertFromUnixTimestamp(Clock.CheckInDate);
                 DateTime clockInDay = clockInDate.Date;
 
                 //Convert to 24H System
@@ -80,7 +80,7 @@ namespace TimesheetTracker
         {
             if (Clock != null)
             {
-                DateTime clockInDate = App.ConvertFromUnitTimestamp(Clock.CheckInDate);
+                DateTime clockInDate = App.ConvertFromUnixTimestamp(Clock.CheckInDate);
                 double valueClockInTime = clockInDate.Hour * 3600 + clockInDate.Minute * 60 + clockInDate.Second;
                 double valueTimeCheckOut = clockOutDate.Hour * 3600 + clockOutDate.Minute * 60 + clockOutDate.Second;
 

@@ -48,7 +48,7 @@ namespace TimesheetTracker
             PayPeriodsEdit.AdjustedHour = _payPeriods.AdjustedHour / 3600f;
             PayPeriodsEdit.AdjustedRate = _payPeriods.AdjustedRate;
             PayPeriodsEdit.DateExpired = _payPeriods.DateExpired;
-            cldUCDateExpired.tblSelectedDate.Text = App.ConvertFromUnitTimestamp(_payPeriods.DateExpired).ToString("MM/dd/yyyy");
+            cldUCDateExpired.tblSelectedDate.Text = App.ConvertFromUnixTimestamp(_payPeriods.DateExpired).ToString("MM/dd/yyyy");
 
             await Task.Delay(0);
         }

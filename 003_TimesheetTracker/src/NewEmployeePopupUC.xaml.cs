@@ -76,7 +76,7 @@ namespace TimesheetTracker
             if (IsEdit)
             {
                 CurrentUser.Birthday = _user.Birthday;
-                cldUCBirthday.SelectedDateTime = App.ConvertFromUnitTimestamp(_user.Birthday);
+                cldUCBirthday.SelectedDateTime = App.ConvertFromUnixTimestamp(_user.Birthday);
                 cldUCBirthday.tblSelectedDate.Text = cldUCBirthday.SelectedDateTime.ToString("MM/dd/yyyy");
                 CurrentUser.GenderID = _user.GenderID;
                 CurrentUser.GenderName = _user.GenderName;

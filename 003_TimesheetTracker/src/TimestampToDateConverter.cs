@@ -11,7 +11,7 @@ namespace TimesheetTracker
     {
         public object Convert(object value, Type targetType = null, object parameter = null, CultureInfo culture = null)
         {
-            return App.ConvertFromUnitTimestamp((double)value).ToString("MM/dd/yyyy", new CultureInfo("en-Us"));
+            return App.ConvertFromUnixTimestamp((double)value).ToString("MM/dd/yyyy", new CultureInfo("en-Us"));
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -13,7 +13,7 @@ namespace TimesheetTracker
         {
             if ((double)value > 0)
             {
-                return App.ConvertFromUnitTimestamp(((double)value)).ToString("MM/dd/yyyy hh:mm:ss tt", new CultureInfo("en-Us"));
+                return App.ConvertFromUnixTimestamp(((double)value)).ToString("MM/dd/yyyy hh:mm:ss tt", new CultureInfo("en-Us"));
             }
             else
             {

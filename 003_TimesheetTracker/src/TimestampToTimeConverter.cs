@@ -14,7 +14,7 @@ namespace TimesheetTracker
         {
             if ((double)value > 0)
             {
-                return App.ConvertFromUnitTimestamp(((double)value)).ToString("hh:mm:ss tt", new CultureInfo("en-Us"));
+                return App.ConvertFromUnixTimestamp(((double)value)).ToString("hh:mm:ss tt", new CultureInfo("en-Us"));
             }
             return string.Empty;
         }

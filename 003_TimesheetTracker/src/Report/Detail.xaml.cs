@@ -86,12 +86,12 @@ namespace TimesheetTracker.Report
                         {
                             TC_Entity.EC_Clock ec = new TC_Entity.EC_Clock();
                             ec.RecNo = ++i;
-                            ec.StrClockIn = Class.Static.ConvertFromUnitTimestamp(Convert.ToDouble(rd["ClockIn"].ToString())).ToString("MM/dd/yyyy hh:mm:ss tt", new CultureInfo("en-US"));
+                            ec.StrClockIn = Class.Static.ConvertFromUnixTimestamp(Convert.ToDouble(rd["ClockIn"].ToString())).ToString("MM/dd/yyyy hh:mm:ss tt", new CultureInfo("en-US"));
                             // A ClockOut stored as "0" means no clock-out yet, so StrClockOut is
                             // not assigned.
                             if (!string.Equals(rd["ClockOut"].ToString(), "0"))
                             {
-                                ec.StrClockOut = Class.Static.ConvertFromUnitTimestamp(Convert.ToDouble(rd["ClockOut"].ToString())).ToString("MM/dd/yyyy hh:mm:ss tt", new CultureInfo("en-US"));
+                                ec.StrClockOut = Class.Static.ConvertFromUnixTimestamp(Convert.ToDouble(rd["ClockOut"].ToString())).ToString("MM/dd/yyyy hh:mm:ss tt", new CultureInfo("en-US"));
                             }
                             ec.TotalSecond = Convert.ToInt32(rd["TotalSecond"].ToString());
                             ec.CurrentHrsRate = (float)Convert.ToDouble(rd["CurrentHrsRate"].ToString());
