@@ -269,7 +269,7 @@ namespace TimesheetTracker
         /// <summary>
         /// The barcode text of an employee: the UserID with 8 digits.
         /// </summary>
-        public static string FormartBarcodeString(int _userID)
+        public static string FormatBarcodeString(int _userID)
         {
             return _userID.ToString("D8");
         }

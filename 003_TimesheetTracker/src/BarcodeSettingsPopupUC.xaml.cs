@@ -89,7 +89,7 @@ namespace TimesheetTracker
             {
                 try
                 {
-                    txbBarcode.Text = App.FormartBarcodeString(barcodeId);
+                    txbBarcode.Text = App.FormatBarcodeString(barcodeId);
                     barcodeLib.IncludeLabel = App.BarcodeIncludeLable;
                     if (App.BarcodeIncludeLable)
                     {

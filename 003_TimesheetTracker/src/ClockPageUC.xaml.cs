@@ -96,7 +96,7 @@ namespace TimesheetTracker
 
             DataTable employees = App.UsingBarcode ? user.GetDataByCode(key, App.ConnectDB) : user.GetDataByUsername(key, App.ConnectDB);
             int barcodeUserID;
-            if (App.UsingBarcode && employees.Rows.Count == 0 && int.TryParse(key, out barcodeUserID) && App.FormartBarcodeString(barcodeUserID) == key)
+            if (App.UsingBarcode && employees.Rows.Count == 0 && int.TryParse(key, out barcodeUserID) && App.FormatBarcodeString(barcodeUserID) == key)
             {
                 // The barcodes the program prints (SaveBarcodesPopupUC, EmployeeBarcodePopupUC) carry the UserID.
                 employees = user.GetDataByUserID(barcodeUserID, App.ConnectDB);

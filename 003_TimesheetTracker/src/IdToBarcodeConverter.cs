@@ -11,7 +11,7 @@ namespace TimesheetTracker
     {
         public object Convert(object value, Type targetType = null, object parameter = null, CultureInfo culture = null)
         {
-            return App.FormartBarcodeString(System.Convert.ToInt32(value));
+            return App.FormatBarcodeString(System.Convert.ToInt32(value));
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

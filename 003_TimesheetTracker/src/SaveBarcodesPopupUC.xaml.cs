@@ -73,7 +73,7 @@ namespace TimesheetTracker
                 _barcode.LabelPosition = App.BarcodeLabelPosition;
                 _barcode.LabelFont = App.BarcodeLabelFont;
             }
-            string id = App.FormartBarcodeString(_user.UserID);
+            string id = App.FormatBarcodeString(_user.UserID);
             string fileName = $"{regex.Replace(_user.FirstName, "_")}_{regex.Replace(_user.LastName, "_")}_{id}.png";
             _barcode.Encode(App.BarcodeType, id, App.barcodeForeColor, App.barcodeBackColor, App.BarcodeWidth, App.BarcodeHeight);
             _barcode.SaveImage(Path.Combine(FolderSave, fileName), SaveType);
