@@ -34,7 +34,7 @@ namespace TimesheetTracker
             if (App.ShowQuickGuide && QuickGuidePopup == null)
             {
                 QuickGuidePopup = new QuickGuidePopupUC();
-                QuickGuidePopup.quickGuidDelegate += new QuickGuidePopupUC.QuickGuidDelegate(QuickGuideReadMoreDelegate);
+                QuickGuidePopup.quickGuideDelegate += new QuickGuidePopupUC.QuickGuideDelegate(QuickGuideReadMoreDelegate);
                 grdHomePage.Children.Add(QuickGuidePopup);
             }
         }

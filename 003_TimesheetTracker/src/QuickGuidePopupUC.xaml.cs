@@ -18,8 +18,8 @@ namespace TimesheetTracker
 
         List<QuickGuide> quickGuides = new List<QuickGuide>();
 
-        public delegate void QuickGuidDelegate();
-        public event QuickGuidDelegate quickGuidDelegate;
+        public delegate void QuickGuideDelegate();
+        public event QuickGuideDelegate quickGuideDelegate;
 
         public QuickGuidePopupUC()
         {
@@ -96,9 +96,9 @@ namespace TimesheetTracker
 
         private void btnReadMore_Click(object sender, RoutedEventArgs e)
         {
-            if(quickGuidDelegate != null)
+            if(quickGuideDelegate != null)
             {
-                quickGuidDelegate();
+                quickGuideDelegate();
             }
         }
 
