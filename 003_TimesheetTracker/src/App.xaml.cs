@@ -109,7 +109,7 @@ namespace TimesheetTracker
         public static TYPE BarcodeType = TYPE.CODE128;
         public static int BarcodeWidth;
         public static int BarcodeHeight;
-        public static bool BarcodeIncludeLable;
+        public static bool BarcodeIncludeLabel;
         public static LabelPositions BarcodeLabelPosition = LabelPositions.BOTTOMCENTER;
         public static System.Drawing.Font BarcodeLabelFont = new System.Drawing.Font("Arial", 10);
         public static System.Drawing.Color barcodeForeColor = System.Drawing.Color.Black;
@@ -210,7 +210,7 @@ namespace TimesheetTracker
                     case "BarcodeType": BarcodeType = BarcodeTypes.Find(x => x.Encode == value).Type; break;
                     case "BarcodeWidth": BarcodeWidth = int.Parse(value); break;
                     case "BarcodeHeight": BarcodeHeight = int.Parse(value); break;
-                    case "BarcodeIncludeLable": BarcodeIncludeLable = bool.Parse(value); break;
+                    case "BarcodeIncludeLable": BarcodeIncludeLabel = bool.Parse(value); break;
                     case "BarcodeLabelPosition": BarcodeLabelPosition = BarcodeLabelPositions.Find(x => x.Label == value).Position; break;
                     // Written with the current culture (BarcodeSettingsPopupUC), so read with it.
                     case "BarcodeLabelFontSize": BarcodeLabelFont = new System.Drawing.Font(BarcodeLabelFont.FontFamily, float.Parse(value)); break;

@@ -43,7 +43,7 @@ namespace TimesheetTracker
         {
             txbWidth.Text = App.BarcodeWidth.ToString();
             txbHeight.Text = App.BarcodeHeight.ToString();
-            chkGenerateLabel.IsChecked = App.BarcodeIncludeLable;
+            chkGenerateLabel.IsChecked = App.BarcodeIncludeLabel;
 
             txbWidth.TextChanged += txbSize_TextChanged;
             txbHeight.TextChanged += txbSize_TextChanged;
@@ -64,7 +64,7 @@ namespace TimesheetTracker
 
         private async void chkGenerateLabel_CheckedChanged(object sender, RoutedEventArgs e)
         {
-            App.BarcodeIncludeLable = chkGenerateLabel.IsChecked.Value;
+            App.BarcodeIncludeLabel = chkGenerateLabel.IsChecked.Value;
             GenerateBarcode();
 
             await Task.Delay(0);
@@ -90,8 +90,8 @@ namespace TimesheetTracker
                 try
                 {
                     txbBarcode.Text = App.FormatBarcodeString(barcodeId);
-                    barcodeLib.IncludeLabel = App.BarcodeIncludeLable;
-                    if (App.BarcodeIncludeLable)
+                    barcodeLib.IncludeLabel = App.BarcodeIncludeLabel;
+                    if (App.BarcodeIncludeLabel)
                     {
                         barcodeLib.LabelPosition = App.BarcodeLabelPosition;
                         barcodeLib.LabelFont = App.BarcodeLabelFont;
@@ -147,7 +147,7 @@ namespace TimesheetTracker
                 Setting.Update(new RalreLor.Setting("BarcodeType", App.BarcodeTypes.Find(x => x.Type == App.BarcodeType).Encode), App.ConnectDB);
                 Setting.Update(new RalreLor.Setting("BarcodeWidth", App.BarcodeWidth.ToString()), App.ConnectDB);
                 Setting.Update(new RalreLor.Setting("BarcodeHeight", App.BarcodeHeight.ToString()), App.ConnectDB);
-                Setting.Update(new RalreLor.Setting("BarcodeIncludeLable", App.BarcodeIncludeLable.ToString()), App.ConnectDB);
+                Setting.Update(new RalreLor.Setting("BarcodeIncludeLable", App.BarcodeIncludeLabel.ToString()), App.ConnectDB);
                 Setting.Update(new RalreLor.Setting("BarcodeLabelPosition", App.BarcodeLabelPositions.Find(x => x.Position == App.BarcodeLabelPosition).Label), App.ConnectDB);
                 Setting.Update(new RalreLor.Setting("BarcodeLabelFontSize", App.BarcodeLabelFont.Size.ToString()), App.ConnectDB);
 

@@ -33,8 +33,8 @@ namespace TimesheetTracker
         {
             try
             {
-                barcodeLib.IncludeLabel = App.BarcodeIncludeLable;
-                if (App.BarcodeIncludeLable)
+                barcodeLib.IncludeLabel = App.BarcodeIncludeLabel;
+                if (App.BarcodeIncludeLabel)
                 {
                     barcodeLib.LabelPosition = App.BarcodeLabelPosition;
                     barcodeLib.LabelFont = App.BarcodeLabelFont;

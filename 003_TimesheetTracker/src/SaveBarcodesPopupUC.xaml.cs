@@ -67,8 +67,8 @@ namespace TimesheetTracker
 
         private async void GenerateAndSaveBarcode(Barcode _barcode, User _user)
         {
-            _barcode.IncludeLabel = App.BarcodeIncludeLable;
-            if (App.BarcodeIncludeLable)
+            _barcode.IncludeLabel = App.BarcodeIncludeLabel;
+            if (App.BarcodeIncludeLabel)
             {
                 _barcode.LabelPosition = App.BarcodeLabelPosition;
                 _barcode.LabelFont = App.BarcodeLabelFont;
