@@ -1,5 +1,5 @@
 // Stand-in for Microsoft.Office.Interop.Excel, which drives Excel itself (a host program, not a
-// package). Only the members TableExtenions.cs calls: each workbook holds one worksheet whose
+// package). Only the members TableExtensions.cs calls: each workbook holds one worksheet whose
 // cells are kept in a ClosedXML workbook and written to the named .xlsx file by SaveAs.
 using System;
 using System.Collections.Generic;
